@@ -1,0 +1,139 @@
+using UnityEngine;
+using ApiData;
+using MiniJSON;
+
+namespace ApiData
+{
+	/// <summary>
+	/// スタミナ系の通常課金
+	/// </summary>
+	public class PaymentListCoin {
+		
+		/// <summary>
+		/// payment_list.id
+		/// </summary>
+		public int id{
+			// Row of the stamina payment list; obj_kind, obj_id and obj_value describe what the
+			// purchase grants.
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.type
+		/// </summary>
+		public int type{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.name
+		/// </summary>
+		public string name{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.coin
+		/// </summary>
+		public int coin{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.obj_kind
+		/// </summary>
+		public int obj_kind{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.obj_id
+		/// </summary>
+		public int obj_id{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.obj_value
+		/// </summary>
+		public int obj_value{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.limit
+		/// </summary>
+		public int limit{
+			// Purchase limit as sent; is_limit_over reports whether it has been reached.
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.from_date
+		/// </summary>
+		public string from_date{
+			// Dates stay strings here; any parsing happens elsewhere.
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.to_date
+		/// </summary>
+		public string to_date{
+			get;
+			set;
+		}
+		
+		/// <summary>
+		/// payment_list.info
+		/// </summary>
+		public string info{
+			get;
+			set;
+		}
+
+		//リミットオーバーかどうか
+		public bool is_limit_over{
+			// Set from the response and not computed from limit on the client.
+			get;
+			set;
+		}
+
+		///<summary>
+		///課金割引タイプ
+		///</summary>
+		public int sale_type{
+			// Discount type code passed through from the server.
+			get;
+			set;
+		}
+		
+		public void Dump(){
+			Debug.Log (
+				(id
+				+ " : " + type
+				+ " : " + name
+				+ " : " + coin
+				+ " : " + obj_kind
+				+ " : " + obj_id
+				+ " : " + obj_value
+				+ " : " + limit
+				+ " : " + from_date
+				+ " : " + to_date
+				+ " : " + info
+				+ " : " + is_limit_over
+				+ " : " + sale_type
+				));
+		}
+
+	}
+}
