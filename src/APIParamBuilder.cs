@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MasterData;
 
 /// <summary>
 /// Params型作成クラス

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using MasterData;
 
 /// <summary>
 /// Loads the view asynchronously, then wires events and state control; Update does nothing until

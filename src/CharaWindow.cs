@@ -1,4 +1,3 @@
-using RMCLibrary;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,7 +61,7 @@ public class CharaWindow : UIPopup
 
             // Set Skill level
             m_MainTextNameSkill.text = m_Sm.name;
-            m_LvSkill.Active().Setup(m_Uc.skill_level);
+            m_LvSkill.Active(true).Setup(m_Uc.skill_level);
             var SkillById1 = StaticMonoBehaviour<MasterDataManager>.instance.GetExpSkillByLevel(m_Uc.skill_level);
             var SkillById2 = StaticMonoBehaviour<MasterDataManager>.instance.GetExpSkillByLevel(m_Uc.skill_level + 1);
             // Both lookups above run even at max level, but only this branch reads SkillById2, so
@@ -91,7 +90,7 @@ public class CharaWindow : UIPopup
             }
             m_MaxLVSkill.text = m_Sm.max_level.ToString();
             // set Char level
-            m_LvChar.Active().Setup(m_Uc.level);
+            m_LvChar.Active(true).Setup(m_Uc.level);
             m_MaxLV.text = m_Cm.max_level.ToString();
             if (StaticMonoBehaviour<MasterDataManager>.instance.IsFrontLevelMax(m_Uc.master_id, m_Uc.level))
             {
@@ -238,12 +237,12 @@ public class CharaWindow : UIPopup
             var globalVfxParam = new GlobalVFXParam();
             globalVfxParam.ControlId = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(charaMasterId).control_id;
 
-            // Range's upper bound is exclusive for ints, so spots run from 1 to MAX - 1 and value
-            // 0 is never chosen.
-            var randomValue = UnityEngine.Random.Range(1, (int)VOICE_SPOT.MAX);
+            // Range's upper bound is exclusive for ints, so spots run from 1 to GACHA_SKILL, the
+            // last spot, and value 0 is never chosen.
+            var randomValue = UnityEngine.Random.Range(1, (int)VOICE_SPOT.GACHA_SKILL + 1);
             globalVfxParam.Spot = (VOICE_SPOT)randomValue;
-            // Rarities below SR use the normal voice; SR and above use the reinforced one.
-            globalVfxParam.Rarity = (rarity < (int)RARITY.SR) ? VOICE_RARITY.NORMAL : VOICE_RARITY.REINFORCE;
+            // Rarities below SR use the below-SR voice; SR and above use the SR one.
+            globalVfxParam.Rarity = (rarity < (int)RARITY.SR) ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR;
             AudioManager.PlayVoice(AudioConstants.GlobalVFX(globalVfxParam));
         }
 

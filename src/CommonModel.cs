@@ -30,7 +30,7 @@ public class CommonModel : AvatarModel {
         }
 
 		// COMPOSE never flips; otherwise flip stays false when no master is found.
-		if(m_Param.type == COMMON_MODEL_TYPE.COMPOSE){
+		if(m_Param.type == AvatarType.COMPOSE){
 			data.flip = false;
 		}
 		else{

@@ -122,7 +122,7 @@ public class Dispatcher
         // For example "a?x=1" becomes "{server}/a?x=1&{userIdAndOs}".
         var connectChar = (url.Contains('?')) ? "&" : "?";
         var finalUrl = string.Format("{0}/{1}{2}{3}", 
-            GlobalSettings.ApiServerUrl(), 
+            HTTP.DOMAIN, 
             url, 
             connectChar, 
             GlobalSettings.UserIdAndOsKind());

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using EVRINIA;
 
 /// <summary>
 /// Touch button that scales up on press, back down on release or drag-off, and fires its callbacks

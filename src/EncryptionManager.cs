@@ -193,9 +193,10 @@ public class EncryptionManager : UnityEngine.MonoBehaviour
                 {
                     using (var crypto = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read))
                     {
-                        // A single Read may return fewer bytes than the plaintext; the zero-filled
-                        // rest is what DecryptAesBase64 trims.
-                        crypto.Read(dst, 0, dst.Length);
+                        // Reads until the end, since one Read may return only part of the
+                        // plaintext; the zero-filled rest is what DecryptAesBase64 trims.
+                        int total = 0, read;
+                        while ((read = crypto.Read(dst, total, dst.Length - total)) > 0) total += read;
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AnimTimeline;
 using MasterData;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AnimTimeline;
 
 /// <summary>
 /// 敵ステートコントローラー
@@ -62,7 +61,7 @@ public class EnemyStateControl : AvatarStateBase
         }
     }
 
-    public override void OnAnimationEnd(object sender, AnimTimeline.AvatarEventType type, object arg = null)
+    public override void OnAnimationEnd(object sender, AvatarEventType type, object arg = null)
     {
         if ((int)type != (int)AvatarEventType.ANIMATION_DONE)//状態のアニメーションが終わったのかどうか?
         {

@@ -81,7 +81,7 @@ public class EvolutionHandler : MonoBehaviour
 			m_AttributeIcon.sprite = m_PieceSprites [charaData.attribution];
 		}
 
-		AudioManager.PlayEffect (AudioConstants.SE.EVOLUTION, 1.0f, 128);
+		AudioManager.PlayEffect (AudioConstants.SE (SE.EVOLUTION), 1.0f, 128);
 
 
 		//・進化後 (IsEvolution : ture)

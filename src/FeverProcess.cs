@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameAudio;
 
 public class FeverProcess : MonoBehaviour
 {
@@ -106,8 +105,8 @@ public class FeverProcess : MonoBehaviour
 				MasterData.CharacterMaster chara_master = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(charaId);
 				if (chara_master != null) {
 					param.ControlId = chara_master.control_id;
-					// A rarity below 2 uses the R voice set; everything else uses SR.
-					param.Rarity = (chara_master.rarity < 2) ? VOICE_RARITY.R : VOICE_RARITY.SR;
+					// A rarity below 2 uses the BELOW_SR voice set; everything else uses SR.
+					param.Rarity = (chara_master.rarity < 2) ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR;
 					param.Spot = VOICE_SPOT.SKILL_MAX;
 					AudioManager.PlayVoice(AudioConstants.GlobalVFX(param), 1.0f);
 				}

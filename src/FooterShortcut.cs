@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using UI.Common;
-using UI.Propose;
 
 /// <summary>
 /// Bottom shortcut bar that moves to the main scenes or opens the settings popup.

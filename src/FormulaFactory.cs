@@ -34,6 +34,6 @@ public class FormulaFactory
         // "PieceCombo".
         className = MasterData.Utility.ToPascalCase(className.ToLower());
 
-        return Utility.StringToInstance<FormulaBase>(className);
+        return MasterData.Utility.StringToInstance<FormulaBase>(className);
     }
 }

@@ -140,7 +140,7 @@ public class GachaResultEffectManager : MonoBehaviour
             if (character != null) {
                 param.ControlId = character.control_id;
                 // Rarities 0 and 1 map to the low voice set; 2 and above map to the high set.
-                param.Rarity = character.rarity < 2 ? VOICE_RARITY.LOW : VOICE_RARITY.HIGH;
+                param.Rarity = character.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR;
 
                 // Any state name containing "Skill" or "LvUp" plays the skill voice line instead
                 // of the new-character line.

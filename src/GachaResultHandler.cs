@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
-using RMC.Network;
 using UnityEngine.UI;
-
-using RMC.Packets.GameServer;
-using UnityEngine.Events;
 
 //===========================================================
 // <T>ガチャ結果クラス.</T>

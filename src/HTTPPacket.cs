@@ -129,7 +129,7 @@ public class HTTPPacket
 		get
 		{
 			// Every state other than SUCCEEDED reports FAILURE, including cancellations.
-			return isSucceeded ? HTTP_REQUEST_EVENT.SUCCESS : HTTP_REQUEST_EVENT.FAILURE;
+			return isSucceeded ? HTTP_REQUEST_EVENT.COMPLETE : HTTP_REQUEST_EVENT.FAILURE;
 		}
 	}
 

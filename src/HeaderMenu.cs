@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using UI.Common;
 
 /// <summary>
 /// Top bar showing lives, extra lives, coins, gems, level and experience, with a countdown to the

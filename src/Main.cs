@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ApiData;
-using ConstParameter;
 using MasterData;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ApiData;
-using ConstParameter;
 using UnityEngine;
 
 /// <summary>

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Collections;
 using ApiData;
 using UnityEngine.UI;
-using AnimationOrTween;
 using MasterData;
-using GameAudio;
 
 /// <summary>
 /// Opening cut-in: places one to three enemy avatars and the player's front character, shows the

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using MasterData;
-using ApiData;
 
 /// <summary>
 /// PartyChara
@@ -86,8 +84,10 @@ public class PartyChara : UIWidget
       }
 
       ToogleUIByCharaType();
+      // Events come before the image, which returns early for a slot with no character yet, so
+      // an empty slot can still be tapped and filled.
+      SetupEvents();
       SetupCharaImage();
-      SetupEvents();      
     }
 
     private void ToogleUIByUnset()

@@ -1,4 +1,3 @@
-using Cross_Template.Scripts.Sounds;
 using UnityEngine;
 
 public class PieceInput : MonoBehaviour

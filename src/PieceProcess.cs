@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Cross_Template.Scripts.Sounds;
 
 public class PieceProcess : MonoBehaviour
 {

@@ -221,6 +221,7 @@ public class PieceSpawner : MonoBehaviour
                 } else {
                     piece.Category = ( PIECE_CATEGORY ) cat;
                 }
+                SetupPieceLife( piece );
 
                 piece.PositionMap = new Vector2(i, Row);
                 piece.BaseIndex = Row;

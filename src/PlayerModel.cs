@@ -1,4 +1,3 @@
-using AnimTimeline;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using MasterData;
 
 /// <summary>
 /// Summary popup after receiving everything in the present box. It merges equal rewards into one

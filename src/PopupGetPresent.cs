@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using OFW_video;
-using MasterData;
 
 /// <summary>
 /// Shows a single received present, with a follow-up notice when a duplicate character turned into

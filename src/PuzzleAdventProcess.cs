@@ -1,9 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ApiWebSocketClient;
 
 public class PuzzleAdventProcess
 {
+	/// <summary>puzzle_finish で送る依頼ステータス</summary>
+	public enum Status
+	{
+		CLEAR = 1
+	}
+
 	private bool m_IsAdventMode = false;
 	/// <summary>アドベント成功のフラグ</summary>
 	private bool m_IsAdventSucceed    = false;

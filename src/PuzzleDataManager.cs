@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Common.Define;
-using Simple;
 using MasterData;
 using ApiData;
-using Systems;
 
 public class PuzzleDataManager
 {
@@ -335,7 +332,7 @@ public class PuzzleDataManager
 				UIManager.UpdateHeaderUseHeart(PuzzleDataManager.NumHeart);
 				// ここで画面遷移まで待つディレイが挟まる
 				StaticMonoBehaviour<AutoTimer>.instance.AddDelay(1f, () => {
-					SceneDirector.instance.NextScene(Common.Define.Scenes.PUZZLEGAME, null) ;
+					SceneDirector.instance.NextScene(Scenes.PUZZLEGAME, null) ;
 				});
 			}
 		}

@@ -353,8 +353,8 @@ public class PuzzleManager : SceneBase
 		if (chara != null)
 		{
 			param.ControlId = chara.control_id;
-			// Rarity values below 2 use normal voices and all higher values use premium voices.
-			param.Rarity = chara.rarity < 2 ? VOICE_RARITY.NORMAL : VOICE_RARITY.PREMIUM;
+			// Rarity values below 2 use BELOW_SR voices and all higher values use SR voices.
+			param.Rarity = chara.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR;
 			param.Spot = VOICE_SPOT.PUZZLE_START;
 
 			AudioManager.PlayVoice(AudioConstants.GlobalVFX(param));
@@ -449,7 +449,7 @@ public class PuzzleManager : SceneBase
 		var param = new Dictionary<string, object>();
 		Action<object> callback = OnContinueResult;
 		param["ContinueAction"] = callback;
-		UIManager.ShowPopup("PopupContinue", param);
+		UIManager.ShowPopup("PopupTimeExtension", param, callback);
 	}
 	// Continue終了時の処理.
 	private void OnContinueResult(object data)

@@ -1,4 +1,3 @@
-using RMC.Core.Utils.RoutineUtils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using LitJson;
 using System;
 using System.Collections.Generic;
 using ApiData;
+using MasterData;
 //## ***************
 //## ***** Send "event_point" API & Unpack class 
 public class EventPointResponseParam : ResponseUnpack

@@ -10,6 +10,11 @@ using MasterData;
 /// </summary>
 public class ResponseUnpack : ResponseParam
 {
+	/// <summary>
+	/// レスポンスJSONで各APIの結果が入っているキー
+	/// </summary>
+	protected const string API_RESULT = "api_return";
+
 	protected object m_Data;
 	private Type m_Type;
 

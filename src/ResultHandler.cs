@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using RMCLibrary;
 
 /// <summary>
 /// 結果画面の流れ

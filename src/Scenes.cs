@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Members take implicit values 0 to 14 in declared order, so inserting one renumbers every later
 /// scene.

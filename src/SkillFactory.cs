@@ -47,7 +47,7 @@ public class SkillFactory
             return new ColorBurst();
         }
 
-        return Utility.StringToInstance<SkillBase>(skillClass);
+        return MasterData.Utility.StringToInstance<SkillBase>(skillClass);
     }
 
     public PassiveBase CreatePassiveLogic(PassiveSkill passiveSkill)
@@ -65,7 +65,7 @@ public class SkillFactory
             return new TimePlus();
         }
 
-        return Utility.StringToInstance<PassiveBase>(skillClass);
+        return MasterData.Utility.StringToInstance<PassiveBase>(skillClass);
     }
 
     /// <summary>

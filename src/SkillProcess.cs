@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using ApiData;
@@ -402,8 +401,8 @@ public class SkillProcess : MonoBehaviour
             if (enemyCM != null)
             {
                 vfxParam.ControlId = enemyCM.control_id;
-                // Rarity below 2 uses R1 voices; 2 and above use R2.
-                vfxParam.Rarity = enemyCM.rarity < 2 ? VOICE_RARITY.R1 : VOICE_RARITY.R2;
+                // Rarity below 2 uses BELOW_SR voices; 2 and above use SR.
+                vfxParam.Rarity = enemyCM.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR;
                 vfxParam.Spot = VOICE_SPOT.SKILL_USE;
                 AudioManager.PlayVoice(AudioConstants.GlobalVFX(vfxParam));
             }

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>Class <c>SplashHandler</c> スプラッシュからタイトルへの処理クラス</summary>
 public class SplashHandler : MonoBehaviour

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using MasterData;
 using ApiData;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using Logger=RMC3.Logger;
-using Coroutine=RMC3.Coroutine;
 
 public class SupportList : UIWidget
 {

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values step by ten, so zero or an in-between number matches no member.
 /// </summary>

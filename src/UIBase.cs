@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Base class for animated UI. State runs LOADING to LOADED on open and UNLOADING to UNLOADED on

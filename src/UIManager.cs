@@ -1,4 +1,3 @@
-using ApiData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -208,7 +207,7 @@ public sealed class UIManager : MonoBehaviour
     /// 外したら、最初のポップアップの時に元に戻す
     /// 入ってから出るまで連続でポップアップを開いてる場合は、もとに戻らない
     /// </summary>
-    public static void OnCoverOnHeader(bool flag)
+    public static void OnCoverOnHeader(bool flag = true)
     {
         // The cover changes only after user creation, the tutorial and master data are all done;
         // otherwise it is quietly skipped.
@@ -467,7 +466,7 @@ public sealed class UIManager : MonoBehaviour
             Dictionary<string,object> confirm_data = new Dictionary<string, object>();
             confirm_data["title"] = "ダイヤ初回購入確認";
             confirm_data["message"] = "あなたのねんれいは20さいいじょうですか";
-            confirm_data["type"] = PopupCommon.TYPE.TWO_OPTION;
+            confirm_data["type"] = 1;
             confirm_data["txtYes"] = "20歳未満";
             confirm_data["txtNo"] = "20歳以上";
             UIManager.ShowPopup("PopupCommon", confirm_data, 

@@ -1,13 +1,9 @@
 using UnityEngine;
 using ApiData;
-using GamePlayManager;
 using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SimpleJSON;
-using UnityEngine.UI;
-using GlobalParameter;
 
 public class UserDataManager : StaticMonoBehaviour<UserDataManager>
 {

@@ -362,8 +362,8 @@ public class UserDataProxy
                 return globalVFXParam;
             }
             globalVFXParam.ControlId = data.control_id;
-            // Rarity values below 2 map to RARE, every value from 2 up maps to SUPER_RARE.
-            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.RARE : VOICE_RARITY.SUPER_RARE);
+            // Rarity values below 2 map to BELOW_SR, every value from 2 up maps to SR.
+            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR);
             return globalVFXParam;
         }
     }
@@ -379,7 +379,7 @@ public class UserDataProxy
                 return globalVFXParam;
             }
             globalVFXParam.ControlId = data.control_id;
-            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.RARE : VOICE_RARITY.SUPER_RARE);
+            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR);
             return globalVFXParam;
         }
     }
@@ -395,7 +395,7 @@ public class UserDataProxy
                 return globalVFXParam;
             }
             globalVFXParam.ControlId = data.control_id;
-            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.RARE : VOICE_RARITY.SUPER_RARE);
+            globalVFXParam.Rarity = (data.rarity < 2 ? VOICE_RARITY.BELOW_SR : VOICE_RARITY.SR);
             return globalVFXParam;
         }
     }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MasterData;
-using RMC.Glob;
 using System.IO;
 using System.Linq.Expressions;
 
@@ -265,7 +264,7 @@ namespace MasterData {
       return Activator.CreateInstance(t);
     }
 
-    public static Type CreateGenericType(Type genericType, Type[] typeArguments) {
+    public static Type CreateGenericType(Type genericType, params Type[] typeArguments) {
       var type = genericType.GetGenericTypeDefinition();
       var newType = type.MakeGenericType(typeArguments);
       return newType;
@@ -640,6 +639,30 @@ namespace MasterData {
         return false;
       }
       return true;
+    }
+
+    /// <summary>
+    /// 型名（名前空間付き）から型を探す。見つからなければnull
+    /// </summary>
+    public static Type StringToType(string typeName) {
+      Type type = Type.GetType(typeName);
+      if (type != null) {
+        return type;
+      }
+      foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies()) {
+        type = assembly.GetType(typeName);
+        if (type != null) {
+          return type;
+        }
+      }
+      return null;
+    }
+
+    /// <summary>
+    /// 型名からインスタンスを作る
+    /// </summary>
+    public static T StringToInstance<T>(string typeName) {
+      return (T)Activator.CreateInstance(StringToType(typeName));
     }
 
     /// <summary>

@@ -1,0 +1,20 @@
+/// <summary>
+/// Keys of the replies that ApiDataManager keeps.
+/// </summary>
+public enum ApiDataEnum
+{
+	BANNER,
+	BATTLE_INFO,
+	EVENT_INFO,
+	EVENT_NEXT_REWARD,
+	EVENT_POINT,
+	LOGIN_BONUS,
+	MISSION_INFO,
+	MISSION_REWARD,
+	PRESENT_LIST,
+	PRESENT_RECEIVE,
+	PRESENT_RECEIVED_LIST,
+	TRANSFER_CODE,
+	TRANSFER_DO,
+	TRANSFER_RESULT,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// アバターの向き。RIGHT で左右反転する
+/// </summary>
+public enum AvatarDirection
+{
+	LEFT,
+	RIGHT,
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// bool引数のコールバック
+/// </summary>
+public delegate void BoolParameterDel(bool result);

@@ -1,0 +1,10 @@
+/// <summary>
+/// パズルの結果
+/// </summary>
+public enum GAME_STATUS
+{
+	BAD,
+	GOOD,
+	GREAT,
+	EXCELLENT
+}

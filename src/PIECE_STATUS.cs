@@ -1,0 +1,11 @@
+/// <summary>
+/// ピースの状態
+/// </summary>
+public enum PIECE_STATUS
+{
+	IDLE,
+	MOVING,
+	DROPING,
+	UNMATCHABLE,
+	DESTROYED
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ストア課金のマネージャー
+/// </summary>
+public class PurchaseManager : StaticMonoBehaviour<PurchaseManager>
+{
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// ResponseHandlerによるレスポンスの判定結果
+/// </summary>
+public enum RESPONSE_STATE
+{
+	NONE,
+	NO_RESPONSE,
+	INVALID_JSON,
+	MAINTENENCE,
+	VERSION_UPDATE,
+	FORCE_TO_TITLE,
+	FAIL_AND_RETRYABLE,
+	FAIL_AND_RETRY_PROHIBITED,
+	ASSET_BUNDLE_UPDATE,
+	NORMAL
+}

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Jobs 2 (home) and 15 (settings) against the game server stand-in. The home scene's root hides
+/// itself in the scene stand-in (its banner's parent is the root), so the tests make the calls of
+/// Main's start chain in its order.
+/// </summary>
+public class HomeTests : IDisposable
+{
+	readonly GameServer.Server m_Server;
+	readonly GameServer.UserState m_User;
+
+	public HomeTests()
+	{
+		Engine.Reset();
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N")));
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
+		m_Server = new GameServer.Server(Path.Combine(data, "data"));
+		int port = m_Server.Start();
+		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		SceneManager.RegisterSceneRoot("Start", typeof(StartScreen));
+		SceneManager.RegisterSceneRoot("Main", typeof(Main));
+		SceneManager.LoadScene("Start");
+
+		// The title's steps for a new player: version, assets and master data, the first draw, the
+		// account, the characters and the finished tutorial; then the home scene.
+		Wait(ApiDataManager.instance.VersionCheck());
+		var assets = ResourceManager.instance.PrepareAssetBundles();
+		Run(() => assets.IsDone);
+		ResourceManager.SaveAssetVersion();
+		MasterDataManager.instance.MasterLoad();
+		Run(() => MasterDataManager.instance.IsReady);
+		HTTPPacket gacha = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
+		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
+		UserDataManager.instance.LoginUser();
+		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		Wait(UserDataManager.instance.FetchUserCharacters());
+		Succeeds(UserDataManager.instance.FetchTutorial((int)TutorialHandler.TUTORIAL_STEP.FINISH));
+		SceneManager.LoadScene("Main");
+		Engine.RunFrames(2);
+		m_User = m_Server.Users[0];
+	}
+
+	public void Dispose()
+	{
+		m_Server.Dispose();
+		Engine.Reset();
+	}
+
+	static void Run(Func<bool> done)
+	{
+		Assert.True(Engine.RunUntil(done, 60 * 60));
+	}
+
+	static HTTPPacket Wait(HTTPPacket packet)
+	{
+		Run(() => !packet.isBusy);
+		Engine.RunFrames(2);
+		return packet;
+	}
+
+	static void Succeeds(int packetNumber)
+	{
+		Run(() => !UserDataManager.instance.IsBusy && !ApiDataManager.instance.IsBusy);
+		Assert.True(HTTP.PacketSuccession(packetNumber));
+	}
+
+	static int Number(Component menu, string name)
+	{
+		return menu.transform.Find(name).GetComponent<NumberManager>().Value;
+	}
+
+	static T Popup<T>() where T : UIPopup
+	{
+		Engine.RunFrames(2);
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	[Fact]
+	public void HomeShowsTheUserInTheHeaderAndTheLoginBonusTheServerGrants()
+	{
+		m_User.Coin = 1234;
+		m_User.Diamond = 30;
+		m_User.FreeDiamond = 7;
+		m_User.ExtHeart = 2;
+		Wait(UserDataManager.instance.FetchUserInfo());
+
+		UIManager.UpdateHeaderMenu();
+		HeaderMenu header = UIManager.GetHeaderMenuWithoutCreate();
+		Assert.Equal(1234, Number(header, "m_NumCoin"));
+		Assert.Equal(37, Number(header, "m_NumDiamond"));
+		Assert.Equal(2, Number(header, "m_NumHeartExt"));
+		Assert.Equal(m_User.Name, header.transform.Find("m_TextUserName").GetComponent<UnityEngine.UI.Text>().text);
+
+		Succeeds(UserDataManager.instance.FetchNews());
+		Succeeds(UserDataManager.instance.RequestDataForMain());
+		Succeeds(ApiDataManager.instance.FetchTitleBanners());
+		Succeeds(UserDataManager.instance.FetchTrainingPopup());
+		var bonus = (List<ApiData.LoginBonusData>)ApiDataManager.instance.GetApiData(ApiDataEnum.LOGIN_BONUS);
+		Assert.Equal(1, bonus.Count);
+
+		bool over = false;
+		PopupLoginBonus.ShowPopupLoginBonus(bonus, () => over = true, UserDataManager.instance, bonus.Count == 1);
+		PopupLoginBonus popup = Popup<PopupLoginBonus>();
+		Assert.Equal("1日目", popup.transform.Find("txtDay").GetComponent<UnityEngine.UI.Text>().text);
+		popup.OnClick_Close();
+		Run(() => over);
+		Assert.Equal(0, UIManager.CountPopup());
+
+		// A reply without a bonus (false) leaves none, so the chain goes straight on.
+		Succeeds(UserDataManager.instance.FetchNews());
+		Assert.Null(ApiDataManager.instance.GetApiData(ApiDataEnum.LOGIN_BONUS));
+	}
+
+	[Fact]
+	public void ForcedNewsOpensItsInfoPageInTheWebView()
+	{
+		Succeeds(UserDataManager.instance.FetchNews());
+		List<ApiData.News> forced = UserDataManager.instance.GetUnreadNewsSortByPriority(NewsType.FORCE);
+		Assert.Equal(1, forced.Count);
+
+		string cryptId = UserDataManager.instance.Proxy.UserInfoData.crypted_user_id;
+		var data = new Dictionary<string, object> { ["title"] = forced[0].title, ["url"] = GlobalSettings.InfoPage(forced[0].id.ToString(), cryptId) };
+		bool closed = false;
+		UIManager.ShowPopup("PopupWebview", data, x => closed = true);
+		PopupWebview popup = Popup<PopupWebview>();
+		WebViewObject web = popup.GetComponentInChildren<WebViewObject>();
+		Assert.Equal(GlobalSettings.InfoPage(forced[0].id.ToString(), cryptId), web.Url);
+		Assert.True(web.Visible);
+		popup.Hide();
+		Run(() => closed);
+	}
+
+	[Fact]
+	public void RenameThroughPopupNameEditReachesTheServerAndComesBackInUserInfo()
+	{
+		UIManager.UpdateHeaderMenu();
+		PopupNameEdit popup = (PopupNameEdit)UIManager.ShowPopup("PopupNameEdit");
+		InputFieldOf(popup).text = "ミナト";
+		popup.OnYes();
+		Run(() => UIManager.CountPopup() == 0);
+
+		Assert.Equal("ミナト", m_User.Name);
+		Assert.Equal("ミナト", UserDataManager.instance.Proxy.UserInfoData.name);
+		Assert.Equal("ミナト", UIManager.GetHeaderMenuWithoutCreate().transform.Find("m_TextUserName").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
+	public void AnEmptyNameIsNotSentAndTheEditStaysOpen()
+	{
+		string name = m_User.Name;
+		PopupNameEdit popup = (PopupNameEdit)UIManager.ShowPopup("PopupNameEdit");
+		InputFieldOf(popup).text = "";
+		popup.OnYes();
+		Engine.RunFrames(120);
+
+		Assert.Equal(name, m_User.Name);
+		Assert.Equal(1, UIManager.CountPopup());
+	}
+
+	static UnityEngine.UI.InputField InputFieldOf(PopupNameEdit popup)
+	{
+		return popup.transform.Find("m_NameField").GetComponent<UnityEngine.UI.InputField>();
+	}
+
+	[Fact]
+	public void SoundVolumesSetThroughTheWidgetAreKeptAfterARestart()
+	{
+		SoundSettingWidget widget = ResourceManager.LoadPrefab("Prefabs/UI/SoundSettingWidget").GetComponent<SoundSettingWidget>();
+		Slider(widget, "m_BGM").value = 0.2f;
+		widget.OnBGMChange(0.2f);
+		Slider(widget, "m_SFX").value = 0.3f;
+		widget.OnSFXChange(0.3f);
+		Slider(widget, "m_VFX").value = 0.4f;
+		widget.OnVFXChange(0.4f);
+
+		Engine.Reset();
+		widget = ResourceManager.LoadPrefab("Prefabs/UI/SoundSettingWidget").GetComponent<SoundSettingWidget>();
+		Assert.Equal(0.2f, Slider(widget, "m_BGM").value);
+		Assert.Equal(0.3f, Slider(widget, "m_SFX").value);
+		Assert.Equal(0.4f, Slider(widget, "m_VFX").value);
+	}
+
+	static UnityEngine.UI.Slider Slider(SoundSettingWidget widget, string name)
+	{
+		return widget.transform.Find(name).GetComponent<UnityEngine.UI.Slider>();
+	}
+
+	[Fact]
+	public void SettingsOpenTheHelpPageForThisUser()
+	{
+		var opened = new List<string>();
+		Engine.OnLog = line => { if (line.StartsWith("OpenURL: ")) opened.Add(line.Substring(9)); };
+		try
+		{
+			PopupSetting popup = (PopupSetting)UIManager.ShowPopup("PopupSetting");
+			popup.OnButtonClick(2);
+			Engine.RunFrames(2);
+		}
+		finally
+		{
+			Engine.OnLog = null;
+		}
+		Assert.Equal(GlobalSettings.ConstPage("help", m_User.CryptedUserId), Assert.Single(opened));
+	}
+}
