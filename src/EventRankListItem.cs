@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ApiData;
-using MasterData;
 
 public class EventRankListItem : EndlessListItem
 {

@@ -1,4 +1,3 @@
-using UnityEngine;
 using ApiData;
 /// <summary>
 /// List entry wrapping one RankingFriend; the properties read through to it.

@@ -500,7 +500,7 @@ public class EventScreen : SceneBase
 					m_Cm = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(m_EventNextReward.reward.obj_id);
 					if (m_Cm.type == 1)
 					{
-						StaticMonoBehaviour<ResourceManager>.instance.SetupFrontThumbnailById(m_EventNextReward.reward.obj_id, is_evolution: false, m_Icon_char);
+						StaticMonoBehaviour<ResourceManager>.instance.SetupFrontThumbnailById(m_EventNextReward.reward.obj_id, isEvolve: false, m_Icon_char);
 					}
 					else
 					{
@@ -646,7 +646,7 @@ public class EventScreen : SceneBase
 			m_Cm = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(m_EventBingoInfo.comp_reward_obj_id);
 			if (m_Cm.type == 1)
 			{
-				StaticMonoBehaviour<ResourceManager>.instance.SetupFrontThumbnailById(m_EventBingoInfo.comp_reward_obj_id, is_evolution: false, m_IconBingo_char);
+				StaticMonoBehaviour<ResourceManager>.instance.SetupFrontThumbnailById(m_EventBingoInfo.comp_reward_obj_id, isEvolve: false, m_IconBingo_char);
 			}
 			else
 			{

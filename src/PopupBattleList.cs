@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using ApiData;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lists the available battles, one widget per BattleInfo, each carrying a downloaded banner.

@@ -87,7 +87,7 @@ public class PopupFriendDetail : UIPopup
 		Dictionary<string, object> popupData = new Dictionary<string, object>();
 		popupData["title"] = "フレンド削除";
 		popupData["message"] = "フレンドを削除してもよろしいですか？";
-		popupData["type"] = (int)PopupCommon.PopupType.OK_AND_CACNEL;
+		popupData["type"] = 1; // PopupCommon: 1 = OK and cancel
 		UIManager.ShowPopup("PopupCommon", popupData, (data) =>
 			{
 				// Only an explicit true "confirm" from the dialog counts; cancel or closing

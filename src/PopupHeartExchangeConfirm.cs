@@ -2,9 +2,7 @@ using UObject = UnityEngine.Object;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TMPro;
 using System;
-using RLD;
 
 using Dictionary_string_object = System.Collections.Generic.Dictionary<string, object>;
 

@@ -49,7 +49,7 @@ public class PopupIntimidation : UIPopup
 
 	void SetupUI()
 	{
-		// The rule text is a format string; only ChargeUpDecrease fills {0}, other types insert an
+		// The rule text is a format string; only CHARGE_UP fills {0}, other types insert an
 		// empty string.
 		m_IntimidationRules [(int)m_Type].text = string.Format(
 			m_IntimidationRules [(int)m_Type].text, this.IntimidationValue()
@@ -62,7 +62,7 @@ public class PopupIntimidation : UIPopup
 		charaSkillIds.Add (this.GetSkillId(StaticMonoBehaviour<UserDataManager>.instance.Proxy.BottomChara));
 		charaSkillIds.Add (this.GetSkillId(StaticMonoBehaviour<UserDataManager>.instance.Proxy.TopChara));
 		List<int> enemySkillIds;
-		if (m_Type == IntimidationType.ChargeUpDecrease) {
+		if (m_Type == IntimidationType.CHARGE_UP) {
 			enemySkillIds = m_EnemyList.chargeup_list;
 		} else {
 			enemySkillIds = m_EnemyList.timeloss_list;
@@ -92,7 +92,7 @@ public class PopupIntimidation : UIPopup
 	{
 		string value = string.Empty;
 		switch (m_Type) {
-		case IntimidationType.ChargeUpDecrease:
+		case IntimidationType.CHARGE_UP:
 			value = m_EnemyList.chargeup_value.ToString();
 			break;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UI.Common;
 
 /// <summary>
 /// Popup listing friends' weekly ranking. It can't be closed until the list has been built once.

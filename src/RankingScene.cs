@@ -80,6 +80,6 @@ public class RankingScene : SceneBase
     {
         // This expects a child named itemPlayer with an EventRankListItem component.
         var playerComp = Helper.FindChild<EventRankListItem>(this, "itemPlayer");
-        playerComp.SetData(new EventRankListItemData(myData));
+        playerComp.SetData(new EventRankListItemData(myData), 0);
     }
 }

@@ -23,10 +23,18 @@ public class SceneBase : MonoBehaviour
 	/// </summary>
 	protected IEnumerator m_SceneStart;
 
+	/// <summary>
+	/// シーン切り替えの演出がREADYを待つ最長の秒数（0なら無制限）
+	/// </summary>
+	protected float MaxTrasitionWaitTime = 0f;
+
 	private bool m_IsNotified = false;
+
+	private float m_StartTime;
 
 	private void Start()
 	{
+		m_StartTime = Time.time;
 		if( m_SceneStart != null )
 		{
 			StartCoroutine( m_SceneStart );
@@ -38,7 +46,8 @@ public class SceneBase : MonoBehaviour
 	/// </summary>
 	private void LateUpdate()
 	{
-		if( m_IsNotified || m_State != SCENE_STATE.READY )
+		bool timeOver = MaxTrasitionWaitTime > 0f && Time.time - m_StartTime >= MaxTrasitionWaitTime;
+		if( m_IsNotified || ( m_State != SCENE_STATE.READY && !timeOver ) )
 		{
 			return;
 		}

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Starts at 1, so TREASURE is 2, BINGO is 3, and zero names no member.
 /// </summary>

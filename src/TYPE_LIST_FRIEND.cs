@@ -1,8 +1,8 @@
 /// <summary>
-/// FOLLOWER is implicitly 1, and SEARCH is the default value.
+/// FOLLOWER is implicitly 1, and SEARCH_FRIEND is the default value.
 /// </summary>
 public enum TYPE_LIST_FRIEND
 {
-	SEARCH = 0,
+	SEARCH_FRIEND = 0,
 	FOLLOWER
 }

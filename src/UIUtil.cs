@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// UI オブジェクトの親子付けと表示順の共通処理。
+/// UI オブジェクトの親子付けと表示順の共通処理（GameObject の拡張メソッドとしても呼べる）。
 /// </summary>
-public class UIUtil
+public static class UIUtil
 {
 	/// <summary>
 	/// child を parent の子にし、位置を (x, y, z)、回転なし、等倍にそろえる。child を返す
 	/// </summary>
-	public static GameObject AddChild(GameObject parent, GameObject child, float x = 0f, float y = 0f, float z = 0f)
+	public static GameObject AddChild(this GameObject parent, GameObject child, float x = 0f, float y = 0f, float z = 0f)
 	{
 		child.transform.SetParent(parent.transform, false);
 		child.transform.localPosition = new Vector3(x, y, z);
@@ -20,7 +20,7 @@ public class UIUtil
 	/// <summary>
 	/// AddChild の後、兄弟の先頭(一番奥)に置く
 	/// </summary>
-	public static GameObject AddChildToFirst(GameObject parent, GameObject child)
+	public static GameObject AddChildToFirst(this GameObject parent, GameObject child)
 	{
 		AddChild(parent, child);
 		child.transform.SetAsFirstSibling();
@@ -30,7 +30,7 @@ public class UIUtil
 	/// <summary>
 	/// child を parent の子にするだけで位置などは戻さない（worldPositionStays なら見た目の位置を保つ）
 	/// </summary>
-	public static GameObject AddChildNoDeltaReset(GameObject parent, GameObject child, bool worldPositionStays = false)
+	public static GameObject AddChildNoDeltaReset(this GameObject parent, GameObject child, bool worldPositionStays = false)
 	{
 		child.transform.SetParent(parent.transform, worldPositionStays);
 		return child;
@@ -39,7 +39,7 @@ public class UIUtil
 	/// <summary>
 	/// 親の中での位置・回転・拡大率を初期値に戻す
 	/// </summary>
-	public static void Normalize(GameObject go)
+	public static void Normalize(this GameObject go)
 	{
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localRotation = Quaternion.identity;
@@ -49,7 +49,7 @@ public class UIUtil
 	/// <summary>
 	/// 兄弟の最後(一番手前)に描く
 	/// </summary>
-	public static void Foremost(GameObject go)
+	public static void Foremost(this GameObject go)
 	{
 		go.transform.SetAsLastSibling();
 	}
@@ -57,7 +57,7 @@ public class UIUtil
 	/// <summary>
 	/// 兄弟の先頭(一番奥)に描く
 	/// </summary>
-	public static void Backmost(GameObject go)
+	public static void Backmost(this GameObject go)
 	{
 		go.transform.SetAsFirstSibling();
 	}

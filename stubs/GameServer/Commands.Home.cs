@@ -77,11 +77,6 @@ namespace GameServer
 			return new Dictionary<string, object> { ["obj_kind"] = bonus.Kind, ["obj_id"] = 1, ["obj_value"] = bonus.Value, ["is_present"] = false, ["is_new"] = false };
 		}
 
-		// No missions are set up on this server: none to show, none cleared.
-		object Cmd_mission_info(Call c) { UserState u = c.User; return new List<object>(); }
-
-		object Cmd_mission_reward(Call c) { UserState u = c.User; return new List<object>(); }
-
 		object Cmd_present_list(Call c)
 		{
 			UserState u = c.User;
@@ -137,25 +132,6 @@ namespace GameServer
 			u.Name = name;
 			u.UpdateDate = DateTime.Now;
 			return new Dictionary<string, object>();
-		}
-
-		/// <summary>ApiData.RankingFriend: the user and the users they follow, by high score.</summary>
-		object Cmd_ranking_friend(Call c)
-		{
-			UserState u = c.User;
-			var users = new[] { u }.Concat(m_Users.Where(x => u.Following.Contains(x.UserId))).OrderByDescending(x => x.HighScore).ToList();
-			return users.Select((x, i) =>
-			{
-				UserCharacterState front = x.Characters.Find(ch => ch.MasterId == x.FrontCharaId);
-				UserCharacterState support = x.Characters.Find(ch => ch.MasterId == x.SupportCharaId);
-				return (object)new Dictionary<string, object>
-				{
-					["rank"] = i + 1, ["user_id"] = x.UserId, ["crypted_user_id"] = x.CryptedUserId, ["name"] = x.Name, ["score"] = x.HighScore,
-					["front_chara_id"] = x.FrontCharaId, ["front_chara_lv"] = front == null ? 0 : front.Level, ["front_evolution"] = front == null ? 0 : front.Evolution,
-					["support_chara_id"] = x.SupportCharaId, ["support_chara_lv"] = support == null ? 0 : support.Level, ["support_evolution"] = support == null ? 0 : support.Evolution,
-					["is_heart"] = 0, ["is_following"] = x == u ? 0 : 1, ["is_follower"] = x.Following.Contains(u.UserId) ? 1 : 0,
-				};
-			}).ToList();
 		}
 	}
 }

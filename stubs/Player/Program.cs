@@ -65,7 +65,7 @@ static class Program
 			while (!Engine.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
 			{
 				Engine.RunFrame();
-				foreach (UIPopup popup in UnityEngine.Object.FindObjectsOfType<UIPopup>())
+				foreach (UIPopup popup in UnityEngine.Object.FindObjectsOfType(typeof(UIPopup)))
 					if (popup.gameObject.activeInHierarchy && shown.Add(popup))
 						Console.WriteLine("[popup] " + popup.name);
 				Thread.Sleep(15);

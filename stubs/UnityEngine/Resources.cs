@@ -100,7 +100,7 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                     var ft = f.FieldType;
                     // Arrays and lists come empty, as the prefab's data replaces a field's initializer.
-                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsArray && ft.GetArrayRank() == 1) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (f.GetValue(c) != null) continue;
                     if (typeof(Events.UnityEvent).IsAssignableFrom(ft) || ft == typeof(AnimationCurve)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
