@@ -1,5 +1,4 @@
 using UnityEngine;
-using MasterData;
 using System.Collections.Generic;
 
 public class FriendEndlessList : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ApiData;
 using UnityEngine.UI;
 using MasterData;
 

@@ -1,6 +1,4 @@
-using UnityEngine;
 using System.Collections;
-using MasterData;
 using ApiData;
 using System.Collections.Generic;
 

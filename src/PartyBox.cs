@@ -10,9 +10,6 @@ using UnityEngine;
 /// </summary>
 public class PartyBox : UIWidget
 {
-	private const string SAVE_TITLE = "パーティー編成";
-	private const string SAVE_MESSAGE = "パーティーを保存しました";
-
 	/// <summary>
 	/// 枠。並びは PartyEditModule の枠Index (CharacterType - 1): フロント, サポート, ボトム, トップ
 	/// </summary>
@@ -101,6 +98,5 @@ public class PartyBox : UIWidget
 		parentClass.ResetSelectionIndex();
 		SelectPartyMember(0);
 		UpdateParty();
-		Helper.ShowPopupCommon(SAVE_TITLE, SAVE_MESSAGE, null);
 	}
 }

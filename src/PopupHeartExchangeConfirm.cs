@@ -1,10 +1,6 @@
-using UObject = UnityEngine.Object;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
-
-using Dictionary_string_object = System.Collections.Generic.Dictionary<string, object>;
 
 /// <summary>
 /// ポップアップ：ハート交換確認画面

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
 
 public class PopupTransferCodeInput : UIPopup
 {

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The only member is 1, so the zero default matches no member.
 /// </summary>

@@ -181,7 +181,7 @@ public class Training : SceneBase
 
         var data = new Dictionary<string, object>();
         data["friendData"] = itemData;
-        UIManager.ShowPopup("PopupTrainingAchievement", data);
+        UIManager.ShowPopup("PopupTrainingAchivement", data);
     }
 
     private void OnClickButtonCancel(TrainingMasterAndRookieListItem item)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ApiData;
 
 /// <summary>
 /// Wraps a master list and a rookie list, forwarding clicks to the caller only while not loading

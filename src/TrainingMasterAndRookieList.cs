@@ -1,4 +1,3 @@
-using ApiData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using ApiData;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// A thin view over a server relation record; ID and Name read straight through to it.

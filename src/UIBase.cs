@@ -152,6 +152,14 @@ public abstract class UIBase : MonoBehaviour
     private Coroutine m_HideCoroutine = null;
     public virtual void Hide()
     {
+        // A close that has ended is not started again: without a close clip it ends (and its
+        // callback runs) inside StartCoroutine, before m_HideCoroutine is set, so a Hide from that
+        // callback (a scene change hides all popups) would close it over and over.
+        if (m_UIState == UISTATE.UNLOADED)
+        {
+            return;
+        }
+
         // The state is set even if a close is already running, and the second call starts no new
         // coroutine.
         m_UIState = UISTATE.UNLOADING;

@@ -107,23 +107,6 @@ namespace GameServer
 			}).ToList();
 		}
 
-		// The battles the home screen's play button offers: the normal puzzle only (GameType.DEFAULT).
-		object Cmd_battle_info(Call c)
-		{
-			UserState u = c.User;
-			return new List<object> { new Dictionary<string, object> { ["game_id"] = 0, ["banner"] = "https://dl.game.example/banner/battle_0.png" } };
-		}
-
-		// No events and no strong enemies are held on this server.
-		object Cmd_event_info_v2(Call c) { UserState u = c.User; return new List<object>(); }
-
-		object Cmd_advent_info_list(Call c) { UserState u = c.User; return new List<object>(); }
-
-		// No training relations on this server: no rewards and no offers waiting.
-		object Cmd_training_reward(Call c) { UserState u = c.User; return new List<object>(); }
-
-		object Cmd_training_notice(Call c) { UserState u = c.User; return false; }
-
 		object Cmd_user_info_update(Call c)
 		{
 			UserState u = c.User;

@@ -57,6 +57,9 @@ namespace GameServer
 		/// <summary>When set, every API request is answered with maintenance (99999) and this end time.</summary>
 		public string MaintenanceEnd { get; set; }
 
+		/// <summary>The next this many API requests fail with HTTP 500 before any command runs.</summary>
+		public int FailNext { get; set; }
+
 		public int Port { get; private set; }
 
 		public Server(string dataFolder)
@@ -126,6 +129,13 @@ namespace GameServer
 
 			var body = new MemoryStream();
 			ctx.Request.InputStream.CopyTo(body);
+			if (FailNext > 0)
+			{
+				FailNext--;
+				Report(path + " -> 500 (FailNext)");
+				Send(ctx, 500, "text/plain", new byte[0]);
+				return;
+			}
 			string apiParam = FormField(ctx.Request.ContentType, body.ToArray(), "api_param");
 			var names = new List<string>();
 			Dictionary<string, object> reply;

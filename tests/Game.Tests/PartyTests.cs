@@ -114,11 +114,10 @@ public class PartyTests : IDisposable
 		box.parentClass = screen;
 		box.Init(null);
 		box.OnClickSave();
-		Run(() => UnityEngine.Object.FindObjectOfType<PopupCommon>() != null);
+		Run(() => m_User.TopCharaId == others[1].master_id);
+		Engine.RunFrames(120);
 		int[] saved = { others[0].master_id, 5002, front, others[1].master_id };
 		Assert.Equal(saved, new[] { m_User.FrontCharaId, m_User.SupportCharaId, m_User.BottomCharaId, m_User.TopCharaId });
-		UnityEngine.Object.FindObjectOfType<PopupCommon>().Hide();
-		Engine.RunFrames(2);
 
 		// An edit left unsaved is dropped when the screen closes; the saved party is kept.
 		edit.EditParty(1, supports.Find(c => c.master_id == 5001), null);

@@ -136,19 +136,26 @@ public class PresentTests : IDisposable
 	}
 
 	[Fact]
-	public void ARefusedReceiveShowsTheNoticeAndKeepsThePresentAndHeartsPastTheLimitAreNotAskedFor()
+	public void RefusedPresentsShowTheNoticeAndStayInTheBoxAndHeartsPastTheLimitAreNotAskedFor()
 	{
 		m_User.MaxCharacter = m_User.Characters.Count;
 		Give(m_User.Presents, 1, ItemIcon.KIND_CHARACTER, NewCharacter(), 1);
+		Give(m_User.Presents, 2, ItemIcon.KIND_COIN, 0, 100);
 		PresentBoxListScene scene = OpenBox();
-		var item = new PresentBoxListItemData { PresentData = Api<List<ApiData.PresentData>>(ApiDataEnum.PRESENT_LIST)[0] };
+		var list = Api<List<ApiData.PresentData>>(ApiDataEnum.PRESENT_LIST);
+		var item = new PresentBoxListItemData { PresentData = list.Find(p => p.id == 1) };
 		bool called = false;
 		scene.GetOneNotGetPresent(item, (success, result) => called = true);
 		Run(() => Find<PopupCommon>() != null && !m_Data.IsBusy);
 		Assert.Equal("所持数をオーバーするため\n受け取ることができません", Text(Find<PopupCommon>(), "m_MessageLabel"));
 		Assert.False(called);
 		Assert.False(item.IsGot);
-		Assert.Single(m_User.Presents);
+
+		// Receiving all takes what it can; the refused one stays waiting.
+		Find<PresentBoxList>().OnClick_GetAll();
+		Run(() => list.Find(p => p.id == 2).status == (int)PrssentReceiveStatus.RECEIVED);
+		Assert.Equal((int)PrssentReceiveStatus.HOLD, item.PresentData.status);
+		Assert.Equal(1, Assert.Single(m_User.Presents).Id);
 
 		// The row's own check: stored and current hearts with the present's may make 104 at most.
 		m_User.Heart = 50;

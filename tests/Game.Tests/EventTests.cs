@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Job 9 (events) against the game server stand-in, whose one bingo event gathers points through
+/// Server.AddEventPoint. The event screen runs its start (event info, points and next reward, my
+/// rank and bingo info) and stops where its rank panel needs the scene's parts; the bingo reward
+/// popup sends its request and stops at its tabs. The ranking popup stops before its request and
+/// the sheet change buttons are set up past that stop, so the tests send those as they would.
+/// </summary>
+public class EventTests : IDisposable
+{
+	readonly GameServer.Server m_Server;
+	readonly GameServer.UserState m_User;
+	readonly UserDataManager m_Data;
+
+	public EventTests()
+	{
+		Engine.Reset();
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "event-" + Guid.NewGuid().ToString("N")));
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
+		m_Server = new GameServer.Server(Path.Combine(data, "data"));
+		int port = m_Server.Start();
+		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		m_Data = UserDataManager.instance;
+		SceneManager.RegisterSceneRoot("Start", null);
+		SceneManager.RegisterSceneRoot("Event", typeof(EventScreen));
+		SceneManager.LoadScene("Start");
+
+		// A new player as the title makes one: version, assets and master data, the first draw, the
+		// account and its characters.
+		Run(ApiDataManager.instance.VersionCheck());
+		var assets = ResourceManager.instance.PrepareAssetBundles();
+		Run(() => assets.IsDone);
+		ResourceManager.SaveAssetVersion();
+		MasterDataManager.instance.MasterLoad();
+		Run(() => MasterDataManager.instance.IsReady);
+		HTTPPacket first = ApiDataManager.instance.FetchTutorialGachaResult();
+		Run(first);
+		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
+		m_Data.LoginUser();
+		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
+		Run(m_Data.FetchUserCharacters());
+		m_User = m_Server.Users[0];
+	}
+
+	public void Dispose()
+	{
+		m_Server.Dispose();
+		Engine.Reset();
+	}
+
+	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
+
+	void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); }
+
+	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy && !ApiDataManager.instance.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
+
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	static int Count<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Length; }
+
+	static object Api(ApiDataEnum key) { return ApiDataManager.instance.GetApiData(key); }
+
+	ApiData.EventInfo Event { get { return ((List<ApiData.EventInfo>)Api(ApiDataEnum.EVENT_INFO))[0]; } }
+
+	/// <summary>Another player with event points, made on the server from another device.</summary>
+	void Rival(string name, int point)
+	{
+		using (var http = new HttpClient())
+		{
+			var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + m_Server.Port + "/game/init/exec")
+			{
+				Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["api_param"] = "{\"user_init\":{\"chara_id\":1,\"name\":\"" + name + "\"}}" }),
+			};
+			request.Headers.Add("App-Id", Guid.NewGuid().ToString("N"));
+			http.Send(request).EnsureSuccessStatusCode();
+		}
+		m_Server.AddEventPoint(m_Server.Users.Last(), point);
+	}
+
+	/// <summary>The home's data (battles, events, strong enemies), then the event button and the event screen's start.</summary>
+	EventScreen OpenEvent()
+	{
+		Succeeds(m_Data.RequestDataForMain());
+		UIManager.OnButtonEvent();
+		Run(() => Find<EventScreen>() != null && m_Data.Proxy.MyEventRanks != null && !m_Data.IsBusy && !ApiDataManager.instance.IsBusy);
+		return Find<EventScreen>();
+	}
+
+	[Fact]
+	public void TheEventScreenShowsPointsNextRewardRankAndBingoAndTheRankingListsPlayersByPoints()
+	{
+		Rival("ライバル", 500);
+		m_Server.AddEventPoint(m_User, 300);
+		OpenEvent();
+
+		Assert.Equal(300, ((ApiData.EventPoint)Api(ApiDataEnum.EVENT_POINT)).event_point);
+		var next = (ApiData.EventNextReward)Api(ApiDataEnum.EVENT_NEXT_REWARD);
+		Assert.Equal((1000, 700), (next.next_point, next.rest_point));
+		ApiData.MyEventRanks mine = Assert.Single(m_Data.Proxy.MyEventRanks);
+		Assert.Equal((2, 300), (mine.my.rank, mine.my.score));
+		Assert.Equal(Event.event_ranking_list[0].schedule_id, mine.info.schedule_id);
+		ApiData.EventBingoInfo bingo = m_Data.Proxy.ListEventBingoInfo;
+		Assert.Equal((11, 3), (bingo.play_sheet_id, bingo.bingo_info.Count(b => b.clear)));
+
+		// The ranking button's popup (PopupEventRanking) asks for the first page, up to the first
+		// cut-off of event_opt.
+		Succeeds(m_Data.RequestEventRankingList(0, int.Parse(Event.event_opt.Split(':')[0]), Event.id, Event.event_ranking_list[0].schedule_id));
+		Assert.Equal(new[] { "ライバル", m_User.Name }, m_Data.Proxy.EventRanking.Select(r => r.name));
+	}
+
+	[Fact]
+	public void BingoRewardsMarkTheLinesDoneAFullSheetMovesOnAndASheetChangeSwitchesGroup()
+	{
+		m_Server.AddEventPoint(m_User, 900);
+		EventScreen screen = OpenEvent();
+		Assert.Equal(12, m_Data.Proxy.ListEventBingoInfo.play_sheet_id);
+
+		m_Server.AddEventPoint(m_User, 300);
+		screen.OnClickButton(8); // BINGOREWARD
+		Run(() => m_Data.Proxy.ListEventBingoReward != null && !m_Data.IsBusy);
+		var sheets = m_Data.Proxy.ListEventBingoReward.sheet_info;
+		Assert.Equal(new[] { 11, 12, 21, 22 }, sheets.Select(s => s.sheet_id));
+		// Line 0 is the complete reward; sheet 11 is full (all 8 lines), sheet 12 has one line.
+		Assert.All(sheets[0].bingo_reward, r => Assert.True(r.clear));
+		Assert.Equal(new[] { false, true, false }, sheets[1].bingo_reward.Take(3).Select(r => r.clear));
+
+		// The sheet change button of group 20, as EventScreen.ExecChangeSheet sends it.
+		Run(m_Data.RequestEventBingoChangeSheet(Event.id, 20));
+		ApiData.EventBingoInfo bingo = m_Data.Proxy.ListEventBingoInfo;
+		Assert.Equal((20, 21, 0), (bingo.play_group_id, bingo.play_sheet_id, bingo.bingo_info.Count(b => b.clear)));
+	}
+
+	[Fact]
+	public void TheBattleListOffersTheEventAndItsStrongEnemyWhoseListShowsIt()
+	{
+		// Before the home has asked for the battles, the list closes itself.
+		UIManager.ShowPopup("PopupBattleList");
+		Run(() => UIManager.CountPopup() == 0);
+
+		Succeeds(m_Data.RequestDataForMain());
+		UIManager.ShowPopup("PopupBattleList");
+		Run(() => Count<BattleWidget>() == 3);
+		UIManager.ShowPopup("PopupStrongEnemyList");
+		Assert.Equal(1, Count<StrongEnemyWidget>());
+	}
+
+	[Fact]
+	public void AnEventWhosePlayHasEndedOffersTheNormalPuzzleAndListsNoStrongEnemy()
+	{
+		// Played for its seven days, still shown for one more.
+		m_Server.EventStart = DateTime.Now.AddDays(-7).AddHours(-1);
+		EventScreen screen = OpenEvent();
+		UIManager.ShowPopup("PopupStrongEnemyList");
+		Assert.Equal(0, Count<StrongEnemyWidget>());
+		Find<PopupStrongEnemyList>().Hide();
+		Run(() => UIManager.CountPopup() == 0);
+
+		screen.OnPuzzle();
+		Run(() => Find<PopupCommon>() != null);
+		Assert.Equal("イベントは終了しました\n通常パズルをはじめます", Find<PopupCommon>().transform.Find("m_MessageLabel").GetComponent<UnityEngine.UI.Text>().text);
+		Find<PopupCommon>().OnOK();
+		Run(() => Find<PopupPuzzleStart>() != null);
+		Assert.Null(Find<PopupPuzzleStartAllParty>());
+	}
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 10 (rankings) and 11 (friends and hearts) against the game server stand-in, with other
+/// players made on the server beside the one the title makes. The friend list, the search result
+/// list and the ranking lists stop where their rows need the scene's row templates, so the tests
+/// make the calls of their handlers: the popups they open and the requests they send.
+/// </summary>
+public class FriendTests : IDisposable
+{
+	readonly GameServer.Server m_Server;
+	readonly GameServer.UserState m_User;
+	readonly UserDataManager m_Data;
+
+	public FriendTests()
+	{
+		Engine.Reset();
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "friend-" + Guid.NewGuid().ToString("N")));
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
+		m_Server = new GameServer.Server(Path.Combine(data, "data"));
+		int port = m_Server.Start();
+		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		m_Data = UserDataManager.instance;
+		SceneManager.RegisterSceneRoot("Start", null);
+		SceneManager.RegisterSceneRoot("Friend", typeof(Friend));
+		SceneManager.RegisterSceneRoot("Ranking", typeof(RankingScene));
+		SceneManager.LoadScene("Start");
+
+		// A new player as the title makes one: version, assets and master data, the first draw, the account.
+		Run(ApiDataManager.instance.VersionCheck());
+		var assets = ResourceManager.instance.PrepareAssetBundles();
+		Run(() => assets.IsDone);
+		ResourceManager.SaveAssetVersion();
+		MasterDataManager.instance.MasterLoad();
+		Run(() => MasterDataManager.instance.IsReady);
+		HTTPPacket first = ApiDataManager.instance.FetchTutorialGachaResult();
+		Run(first);
+		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
+		m_Data.LoginUser();
+		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
+		m_User = m_Server.Users[0];
+	}
+
+	public void Dispose()
+	{
+		m_Server.Dispose();
+		Engine.Reset();
+	}
+
+	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
+
+	void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); }
+
+	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
+
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	static string Text(Component c, string name) { return c.transform.Find(name).GetComponent<Text>().text; }
+
+	/// <summary>Another player, made on the server from another device.</summary>
+	GameServer.UserState NewUser(string name, int highScore)
+	{
+		using (var http = new HttpClient())
+		{
+			var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + m_Server.Port + "/game/init/exec")
+			{
+				Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["api_param"] = "{\"user_init\":{\"chara_id\":1,\"name\":\"" + name + "\"}}" }),
+			};
+			request.Headers.Add("App-Id", Guid.NewGuid().ToString("N"));
+			http.Send(request).EnsureSuccessStatusCode();
+		}
+		GameServer.UserState user = m_Server.Users.Last();
+		user.HighScore = highScore;
+		return user;
+	}
+
+	/// <summary>Opens the friend scene and waits for its friend fetch (the search button turns on).</summary>
+	Friend OpenFriend()
+	{
+		SceneDirector.instance.NextScene(Scenes.FRIEND);
+		Run(() => Find<Friend>() != null && Find<Friend>().transform.Find("m_BtnFriendSearch").GetComponent<Image>().enabled && !m_Data.IsBusy);
+		return Find<Friend>();
+	}
+
+	/// <summary>The result list PopupFriendSearch.OnSearch opens for an id, once its search is answered.</summary>
+	PopupFriendSearchResult Search(string id)
+	{
+		var data = new Dictionary<string, object> { ["type"] = ((int)TYPE_LIST_FRIEND.SEARCH_FRIEND).ToString(), ["id"] = id };
+		var popup = (PopupFriendSearchResult)UIManager.ShowPopup("PopupFriendSearchResult", data);
+		Run(() => !m_Data.IsBusy);
+		Engine.RunFrames(2);
+		return popup;
+	}
+
+	/// <summary>Waits for a PopupCommon, closes it with OK (or NO) and waits till it is gone; returns its message.</summary>
+	string ClosePopupCommon(bool confirm)
+	{
+		Run(() => Find<PopupCommon>() != null);
+		PopupCommon popup = Find<PopupCommon>();
+		string message = Text(popup, "m_MessageLabel");
+		if (confirm) popup.OnOK(); else popup.OnNO();
+		Run(() => Find<PopupCommon>() == null);
+		return message;
+	}
+
+	[Fact]
+	public void SearchByIdFollowSendAHeartAndRelease()
+	{
+		GameServer.UserState other = NewUser("ライバル", 100);
+		Friend friend = OpenFriend();
+		friend.OnFriendSearch();
+		Assert.NotNull(Find<PopupFriendSearch>());
+		Find<PopupFriendSearch>().Hide();
+
+		PopupFriendSearchResult result = Search(other.CryptedUserId);
+		ApiData.FriendSearchResult found = Assert.Single(m_Data.Proxy.FriendSearchResult);
+		Assert.Equal("ライバル", found.name);
+		Assert.False(found.following);
+		result.OnNO();
+
+		var confirm = (PopupFriendSearchedConfirm)UIManager.ShowPopup("PopupFriendSearchedConfirm", new Dictionary<string, object> { ["info_user_searched"] = found });
+		confirm.OnYES();
+		Assert.Equal("フレンド登録が完了しました", ClosePopupCommon(true));
+		Assert.Equal(new[] { m_User.UserId, other.UserId }, m_Data.Proxy.RankingFriend.Select(r => (long)r.user_id).OrderBy(x => x));
+
+		// The list Friend pages in: the followed player, a heart still to send.
+		Succeeds(m_Data.RequestFollowerAndFriend(0, 10));
+		ApiData.FriendSearchResult listed = Assert.Single(m_Data.Proxy.FollowerAndFriendList);
+		Assert.True(listed.following && listed.is_heart);
+		Assert.True(friend.IsHeartSendable(m_Data.Proxy.RankingFriend));
+
+		friend.OnSendHeartToAllFriends(listed.user_id);
+		Assert.Equal("ハートを送りました", ClosePopupCommon(true));
+		GameServer.Present heart = Assert.Single(other.Presents);
+		Assert.Equal(m_User.UserId, heart.FromUserId);
+		Assert.Equal((int)ItemIcon.KIND_HEART, heart.ObjKind);
+		Succeeds(m_Data.RequestListFriend());
+		Assert.False(friend.IsHeartSendable(m_Data.Proxy.RankingFriend));
+
+		// What PopupFriendDetail hands FriendModule when its removal is confirmed (its avatar needs the scene's model).
+		new FriendModule().ReleaseFriend(new Dictionary<string, object> { ["confirm"] = true, ["id"] = found.user_id }, null);
+		Assert.Equal("フレンドの解除が完了しました", ClosePopupCommon(true));
+		Assert.Empty(m_User.Following);
+		Assert.Single(m_Data.Proxy.RankingFriend);
+	}
+
+	[Fact]
+	public void RankingsComeInScoreOrder()
+	{
+		m_User.HighScore = 5000;
+		GameServer.UserState top = NewUser("トップ", 9000);
+		NewUser("ビリ", 1000);
+		m_User.Following.Add(top.UserId);
+
+		SceneDirector.instance.NextScene(Scenes.RANKING);
+		Run(() => Find<RankingScene>() != null && m_Data.Proxy.MyHighScoreRanking != null && !m_Data.IsBusy);
+		Assert.Equal(2, m_Data.Proxy.MyHighScoreRanking.rank);
+
+		// The nationwide list as PopupEventRanking asks for it.
+		Succeeds(m_Data.RequestHighScoreRankingList(0, 30));
+		Assert.Equal(new[] { "トップ", m_User.Name, "ビリ" }, m_Data.Proxy.HighScoreRanking.Select(r => r.name));
+		Assert.Equal(new[] { 1, 2, 3 }, m_Data.Proxy.HighScoreRanking.Select(r => r.rank));
+
+		Find<RankingScene>().OnClick_WeeklyRanking();
+		Run(() => Find<PopupWeeklyRanking>() != null && !m_Data.IsBusy);
+		Engine.RunFrames(90);
+		Assert.Equal(new[] { 9000, 5000 }, m_Data.Proxy.RankingFriend.Select(r => r.score));
+		Assert.Equal(1, Find<PopupWeeklyRanking>().transform.Find("m_NumFriend").GetComponent<NumberManager>().Value);
+	}
+
+	[Fact]
+	public void AnIdThatMatchesNobodyShowsTheNoUserText()
+	{
+		NewUser("ライバル", 100);
+		PopupFriendSearchResult result = Search("NOBODY");
+		Assert.Empty(m_Data.Proxy.FriendSearchResult);
+		Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(result, "m_TextBody"));
+	}
+
+	[Fact]
+	public void AFullFriendListRefusesTheFollowBeforeAsking()
+	{
+		GameServer.UserState other = NewUser("ライバル", 100), third = NewUser("サード", 100);
+		m_User.MaxFriend = 1;
+		m_User.Following.Add(third.UserId);
+		Run(m_Data.FetchUserInfo());
+		OpenFriend();
+
+		PopupFriendSearchResult result = Search("ライバル");
+		result.OnClickList(0);
+		Assert.Equal("フレンドがいっぱいです", ClosePopupCommon(true));
+		Assert.DoesNotContain(other.UserId, m_User.Following);
+	}
+
+	[Fact]
+	public void ARefusedHeartShowsTheErrorAndNotTheSentMessage()
+	{
+		GameServer.UserState other = NewUser("ライバル", 100);
+		Friend friend = OpenFriend();
+
+		// Not followed: the server refuses; closing the error ends the send without the sent message.
+		friend.OnSendHeartToAllFriends(checked((int)other.UserId));
+		Run(() => Find<PopupCommon>() != null);
+		Assert.StartsWith("通信エラー:", Text(Find<PopupCommon>(), "m_TitleLable"));
+		ClosePopupCommon(false);
+		Run(() => !m_Data.IsBusy);
+		Engine.RunFrames(120);
+		Assert.Null(Find<PopupCommon>());
+		Assert.Empty(other.Presents);
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The game server stand-in with the game's hosts pointed at it, and devices (each its own data folder:
+/// its own PlayerPrefs and App-Id) on which the game starts and makes a player through the title's
+/// calls, as HomeTests does. Shared by ShopTests and TransferTests.
+/// </summary>
+public abstract class PlayerWorld : IDisposable
+{
+	protected readonly GameServer.Server m_Server;
+
+	protected PlayerWorld()
+	{
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
+		m_Server = new GameServer.Server(Path.Combine(data, "data"));
+		int port = m_Server.Start();
+		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+	}
+
+	public void Dispose()
+	{
+		m_Server.Dispose();
+		Engine.Reset();
+	}
+
+	/// <summary>The game on a new device, through the title's downloads: version, assets, master data.</summary>
+	protected static void NewDevice()
+	{
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N")));
+		Restart();
+		Wait(ApiDataManager.instance.VersionCheck());
+		var assets = ResourceManager.instance.PrepareAssetBundles();
+		Run(() => assets.IsDone);
+		ResourceManager.SaveAssetVersion();
+		MasterDataManager.instance.MasterLoad();
+		Run(() => MasterDataManager.instance.IsReady);
+	}
+
+	protected static void Restart()
+	{
+		Engine.Reset();
+		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		SceneManager.RegisterSceneRoot("Start", null);
+		SceneManager.LoadScene("Start");
+	}
+
+	/// <summary>The title's first draw and new account on this device.</summary>
+	protected GameServer.UserState NewPlayer()
+	{
+		HTTPPacket gacha = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
+		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
+		UserDataManager.instance.LoginUser();
+		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		return m_Server.Users[m_Server.Users.Count - 1];
+	}
+
+	protected static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
+
+	protected static HTTPPacket Wait(HTTPPacket packet)
+	{
+		Run(() => !packet.isBusy);
+		Engine.RunFrames(2);
+		return packet;
+	}
+
+	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>The part a popup holds in the field of that name (the prefab stand-in's child).</summary>
+	protected static T Part<T>(Component popup, string field) where T : Component { return popup.transform.Find(field).GetComponent<T>(); }
+
+	/// <summary>The title of the PopupCommon on screen, once there is one.</summary>
+	protected static string CommonTitle()
+	{
+		Run(() => Find<PopupCommon>() != null);
+		return Part<UnityEngine.UI.Text>(Find<PopupCommon>(), "m_TitleLable").text;
+	}
+}

@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Job 13 (shop) against the game server and billing stand-ins (the store answers unpaid unless the
+/// test pays). The diamond shop's list stops where it looks for its prefab's parts, so the tests make
+/// its calls in its order (list, billingStart, getProductList, then ExecBuy's purchase, receipt,
+/// user info, consume and result); its recovery of unconsumed purchases runs as its own. The coin
+/// exchange's confirmation (prefab PopupCoinExchange_Confirmation) is opened by its class's name.
+/// </summary>
+public class ShopTests : PlayerWorld
+{
+	readonly GameServer.UserState m_User;
+
+	public ShopTests()
+	{
+		NewDevice();
+		m_User = NewPlayer();
+	}
+
+	static PurchaseManager Billing { get { return PurchaseManager.instance; } }
+	static ApiData.UserInfo Info { get { return UserDataManager.instance.Proxy.UserInfoData; } }
+
+	static void BillingStart()
+	{
+		Billing.billingStart(true, "");
+		Run(() => !Billing.IsBusy);
+	}
+
+	static List<ApiData.PaymentListDiamond> OpenShop()
+	{
+		int list = UserDataManager.instance.RequestListBuyDiamond();
+		Run(() => !UserDataManager.instance.IsBusy);
+		Assert.True(HTTP.PacketSuccession(list));
+		var products = UserDataManager.instance.Proxy.ListPaymentDiamond;
+		BillingStart();
+		Billing.getProductList(products.Select(p => p.product_id).ToList());
+		Run(() => !Billing.IsBusy);
+		Assert.True(Billing.m_ProductResult.getIsSuccess());
+		return products;
+	}
+
+	static void Purchase(string productId, bool pay)
+	{
+		if (pay) TecoBillingManager.PayNextPurchase();
+		Billing.itemPurchase(productId);
+		Run(() => !Billing.IsBusy);
+	}
+
+	static HTTPPacket SendReceipt()
+	{
+		return UserDataManager.instance.RequestExecBuy(Billing.m_PurchaseResult.getReceipt(), Billing.m_PurchaseResult.getSignature());
+	}
+
+	[Fact]
+	public void APaidPurchaseIsVerifiedAddsItsDiamondsAndIsListedInTheHistory()
+	{
+		int before = Info.diamond + Info.free_diamond;
+		Purchase(OpenShop()[1].product_id, true);
+		Assert.True(Wait(SendReceipt()).isSucceeded);
+		Wait(UserDataManager.instance.FetchUserInfo());
+		Billing.itemConsume(Billing.m_PurchaseResult);
+		Run(() => !Billing.IsBusy);
+		Assert.True(Billing.m_ConsumeResult.getIsSuccess());
+		var result = UIManager.ShowPopup("PopupDiamondResult", new Dictionary<string, object> { ["Before"] = before, ["After"] = Info.diamond + Info.free_diamond });
+		Assert.Equal((before + 6).ToString(), Part<Text>(result, "m_AfterDiamond").text);
+		Assert.Equal(6, m_User.Diamond);
+
+		UIManager.ViewHistory(TYPE_HISTORY.PAYMENT);
+		Run(() => !UserDataManager.instance.IsBusy);
+		Assert.Equal(6, Assert.Single(UserDataManager.instance.Proxy.ListPaymentHistory).num);
+	}
+
+	[Fact]
+	public void WithoutAPaymentTheStoreSignedNothingIsCredited()
+	{
+		// Unpaid: not the cancel code (-1005), so ExecBuy shows "エラー:<code>"; nothing is kept.
+		string productId = OpenShop()[0].product_id;
+		Purchase(productId, false);
+		Assert.Equal(TecoBillingManager.NOT_PAID, Billing.m_PurchaseResult.getCode());
+		Assert.Null(Billing.m_PurchaseResult.getReceipt());
+		BillingStart();
+		Assert.False(Billing.m_InitResult.getUnReflectionFlag());
+
+		// A paid receipt changed after the store signed it is refused.
+		Purchase(productId, true);
+		UserDataManager.instance.RequestExecBuy(Billing.m_PurchaseResult.getReceipt().Replace(productId, "diamond_050"), Billing.m_PurchaseResult.getSignature());
+		Assert.Equal("通信エラー:50501", CommonTitle());
+		Assert.Equal(0, m_User.Diamond);
+	}
+
+	[Fact]
+	public void APurchaseLeftUnconsumedIsCreditedOnceByTheShopsRecovery()
+	{
+		// Paid, but the game stopped before sending the receipt: the shop's next start credits it.
+		Purchase(OpenShop()[1].product_id, true);
+		BillingStart();
+		Assert.True(Billing.m_InitResult.getUnReflectionFlag());
+		var shop = (PopupDiamondBuy)UIManager.ShowPopup("PopupDiamondBuy", new Dictionary<string, object>());
+		shop.confirmNotReceivedDiamond();
+		Assert.Equal("ダイヤ受け取り", CommonTitle());
+		Find<PopupCommon>().OnOK();
+		Run(() => Find<PopupBuyComplete>() != null);
+		Assert.Equal(6, Info.diamond);
+		Find<PopupBuyComplete>().OnOK();
+
+		// Credited, but the game stopped before the consume: sent again it is refused as settled, and
+		// the device drops it.
+		Purchase("diamond_001", true);
+		Wait(SendReceipt());
+		BillingStart();
+		Run(() => UIManager.CountPopup() == 1);
+		shop.confirmNotReceivedDiamond();
+		CommonTitle();
+		Find<PopupCommon>().OnOK();
+		Run(() => CommonTitle() == "通信エラー:50502");
+		Find<PopupCommon>().Hide();
+		Run(() => CommonTitle() == "ダイヤ受け取り確認:50502");
+		Assert.Equal(7, m_User.Diamond);
+		BillingStart();
+		Assert.False(Billing.m_InitResult.getUnReflectionFlag());
+	}
+
+	[Fact]
+	public void ACoinExchangeSpendsDiamondsAndOneTheUserCannotPayIsNotSent()
+	{
+		var exchange = (PopupCoinExchange)UIManager.ShowPopup("PopupCoinExchange", new Dictionary<string, object>());
+		Run(() => !UserDataManager.instance.IsBusy);
+		Engine.RunFrames(90);
+		ApiData.PaymentListCoin offer = UserDataManager.instance.Proxy.ListPaymentCoin[0];
+		int diamonds = Info.diamond + Info.free_diamond, coins = Info.coin;
+		var data = new Dictionary<string, object> { ["id"] = offer.id.ToString(), ["price"] = offer.coin, ["num_get"] = offer.obj_value };
+		var confirm = (PopupCoinExchangeConfirm)UIManager.ShowPopup("PopupCoinExchangeConfirm", data);
+		confirm.OnYES();
+		Run(() => !string.IsNullOrEmpty(Part<Text>(confirm.m_Result, "m_AfterCoin").text));
+		Assert.Equal(coins + offer.obj_value, m_User.Coin);
+		Assert.Equal(diamonds - offer.coin, m_User.FreeDiamond + m_User.Diamond);
+		Assert.Equal((diamonds - offer.coin).ToString("n0"), Part<Text>(confirm.m_Result, "m_AfterDiamond").text);
+
+		// The second offer costs 10: with 3 the shop offers diamonds instead and sends nothing.
+		m_User.FreeDiamond = 3;
+		Wait(UserDataManager.instance.FetchUserInfo());
+		exchange.CheckDiamond("1");
+		Assert.Equal("ダイヤ不足", CommonTitle());
+		Engine.RunFrames(120);
+		Assert.Equal(3, m_User.FreeDiamond);
+		Assert.Equal(coins + offer.obj_value, m_User.Coin);
+	}
+
+	[Fact]
+	public void TheAgeIsAskedOnceAndTheAnswerIsKeptOnTheDevice()
+	{
+		UIManager.OpenMenuBuyDiamond();
+		Assert.Equal("ダイヤ初回購入確認", CommonTitle());
+		Find<PopupCommon>().OnNO();
+		Run(() => Find<PopupDiamondBuyConfirmAge>() != null);
+		Find<PopupDiamondBuyConfirmAge>().OnYES();
+		Run(() => Find<PopupDiamondBuy>() != null);
+
+		Restart();
+		UIManager.OpenMenuBuyDiamond();
+		Engine.RunFrames(2);
+		Assert.NotNull(Find<PopupDiamondBuy>());
+		Assert.Null(Find<PopupCommon>());
+	}
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Job 1 (Start) against the game server stand-in: a new device from the title's play handler
+/// through the tutorial to the home scene; then the rules it rests on: the reply states, the retry
+/// after an error and the user kept across a restart.
+/// </summary>
+public class StartTests : IDisposable
+{
+	// The scene table as the start program registers it (build order, root class).
+	static readonly string[] SceneTable = ("Splash:SplashHandler Start:StartScreen Main:Main PuzzleGame:PuzzleManager Result:ResultHandler"
+		+ " Gacha:Gacha GachaEffect:GachaEffect GachaResult:GachaResultHandler PresentBoxList:PresentBoxListScene MissionList:MissionListScene"
+		+ " Event:EventScreen Ranking:RankingScene PartySelect:PartySelectScreen Friend:Friend Training:Training").Split(' ');
+
+	readonly GameServer.Server m_Server;
+	readonly List<string> m_Requests = new List<string>();
+
+	public StartTests()
+	{
+		Engine.Reset();
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
+		m_Server = new GameServer.Server(Path.Combine(data, "data"));
+		m_Server.Log += line => { lock (m_Requests) m_Requests.Add(line); };
+		int port = m_Server.Start();
+		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		foreach (string scene in SceneTable) SceneManager.RegisterSceneRoot(scene.Split(':')[0], typeof(EntryPoint).Assembly.GetType(scene.Split(':')[1]));
+		Launch();
+	}
+
+	public void Dispose()
+	{
+		m_Server.Dispose();
+		Engine.Reset();
+	}
+
+	/// <summary>What the start program does: the game's start method, then the title scene.</summary>
+	static void Launch()
+	{
+		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		SceneManager.LoadScene("Start");
+	}
+
+	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
+
+	static HTTPPacket Wait(HTTPPacket packet)
+	{
+		Run(() => !packet.isBusy);
+		Engine.RunFrames(2);
+		return packet;
+	}
+
+	static T Find<T>() where T : UnityEngine.Object
+	{
+		Run(() => UnityEngine.Object.FindObjectOfType<T>() != null);
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	static bool In(Scenes scene) { return SceneDirector.instance.NowScene == scene; }
+
+	/// <summary>The title's first draw and the account it makes (as GachaEffect's tutorial login does).</summary>
+	GameServer.UserState NewPlayer()
+	{
+		HTTPPacket gacha = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
+		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
+		UserDataManager.instance.LoginUser();
+		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		return Assert.Single(m_Server.Users);
+	}
+
+	[Fact]
+	public void ANewDeviceAgreesMakesItsAccountThroughTheTutorialAndReachesHome()
+	{
+		// The play button is a child of the real scene; the stand-in scene lacks it. OnPlayButton's
+		// title voice needs the engine's built-in sounds (none here), so the test starts at its
+		// GameStart.
+		StartScreen start = Find<StartScreen>();
+		new GameObject("Btn_Play").AddComponent<EffectButton>().transform.SetParent(start.transform, false);
+		typeof(StartScreen).GetMethod("GameStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(start, null);
+		Find<PopupAgreement>().OnAgree();
+
+		// FetchAndStart → TutorialRoutine: version, bundles, master data, then the tutorial's first draw.
+		Run(() => In(Scenes.GACHA_EFFECT));
+		Assert.True(CryptographicProtection.IsAgreementOk());
+		Assert.True(MasterDataManager.instance.IsReady);
+		TutorialHandler tutorial = UserDataManager.instance.TutorialSystem;
+
+		// The handlers of the next screens, in order: GachaEffect's tutorial login and tap,
+		// GachaResult's "proceed", the puzzle's end and the result's return, Main's tutorial and
+		// its help pages.
+		UserDataManager.instance.LoginUser();
+		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		GameServer.UserState user = Assert.Single(m_Server.Users);
+		Find<GachaEffect>().OnBtnClickNextScene();
+		Run(() => In(Scenes.GACHA_RESULT));
+		tutorial.StepUp().Execute();
+		Run(() => In(Scenes.PUZZLEGAME));
+		tutorial.StepUp().Execute();
+		SceneDirector.instance.NextScene(Scenes.RESULT);
+		Run(() => In(Scenes.RESULT) && user.TutorialStep == (int)TutorialHandler.TUTORIAL_STEP.MAIN);
+		SceneDirector.instance.NextScene(Scenes.MAIN);
+		Run(() => In(Scenes.MAIN));
+		tutorial.Execute();
+		PopupTutorial pages = Find<PopupTutorial>();
+		for (int i = 1; i < 7; i++) pages.OnClick_Next();
+		pages.OnClick_OK();
+		Run(() => user.TutorialStep == (int)TutorialHandler.TUTORIAL_STEP.FINISH && !UserDataManager.instance.IsBusy);
+
+		Assert.True(In(Scenes.MAIN) && tutorial.IsTutorialDone);
+		Assert.Equal(CryptographicProtection.EncryptAppId(), user.Uuid);
+		Assert.Equal(user.CryptedUserId, CryptographicProtection.GetCryptId());
+		string[] calls = m_Requests.Where(r => r.StartsWith("/game/")).Select(r => r.Substring(r.IndexOf('[')).Split(' ')[0]).ToArray();
+		Assert.Equal(new[] { "[version_check]", "[gasha_first]", "[user_init]", "[user_info]", "[user_info]", "[character_list,character_set]",
+			"[puzzle_start]", "[user_tutorial]", "[user_tutorial]" }, calls);
+	}
+
+	static RESPONSE_STATE State(string reply) { return new ResponseHandler(new HTTPPacket { response = reply }).Validate(); }
+
+	[Fact]
+	public void RepliesAreSortedIntoSuccessMaintenanceInvalidUuidVersionUpdateAndBrokenJson()
+	{
+		// Success: on the title a new bundle version is taken as it comes; once saved, a plain success.
+		HTTPPacket ok = Wait(ApiDataManager.instance.VersionCheck());
+		string reply = (string)ok.response;
+		Assert.True(ok.isSucceeded);
+		Assert.Equal(RESPONSE_STATE.ASSET_BUNDLE_UPDATE, State(reply));
+		ResourceManager.SaveAssetVersion();
+		Assert.Equal(RESPONSE_STATE.NORMAL, State(reply));
+		Assert.Equal(RESPONSE_STATE.VERSION_UPDATE, State(reply.Replace("\"is_enable_version\":true", "\"is_enable_version\":false")));
+		Assert.Equal(RESPONSE_STATE.INVALID_JSON, State(reply.Substring(0, reply.Length - 1)));
+
+		// An account moved to another device: back to the title, and the device forgets its user.
+		GameServer.UserState user = NewPlayer();
+		user.Uuid = null;
+		HTTPPacket moved = Wait(UserDataManager.instance.FetchUserInfo());
+		Assert.True(moved.isForced);
+		Assert.Equal(RESPONSE_STATE.FORCE_TO_TITLE, State((string)moved.response));
+		StartScreen title = Find<StartScreen>();
+		Find<PopupCommon>().OnOK();
+		Run(() => title == null);
+		Assert.False(CryptographicProtection.IsUserCreated());
+
+		// Maintenance: the request stops, the end time is kept and the play button shows it.
+		m_Server.MaintenanceEnd = "15:00";
+		Assert.True(Wait(ApiDataManager.instance.VersionCheck()).isForced);
+		Assert.True(ApiDataManager.instance.MaintainenceMode);
+		Assert.Equal("15:00", ApiDataManager.instance.MaintainenceTime);
+		Run(() => UIManager.CountPopup() == 0);
+		Find<StartScreen>().OnPlayButton();
+		PopupCommon popup = Find<PopupCommon>();
+		Assert.Equal("メンテナンス中です", popup.transform.Find("m_TitleLable").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
+	public void ARequestTheServerFailsIsSentAgainWhenThePlayerConfirmsTheRetry()
+	{
+		m_Server.FailNext = 1;
+		HTTPPacket packet = ApiDataManager.instance.VersionCheck();
+		Find<PopupCommon>().OnOK();
+		Wait(packet);
+
+		Assert.True(packet.isSucceeded);
+		Assert.Equal(2, packet.requestCount);
+		Assert.Equal(2, m_Requests.Count(r => r.StartsWith("/game/")));
+	}
+
+	[Fact]
+	public void TheUserIsKeptAcrossARestartAndLogsInWithUserInfo()
+	{
+		GameServer.UserState user = NewPlayer();
+
+		Engine.Reset();
+		Launch();
+		Assert.True(CryptographicProtection.IsUserCreated());
+		lock (m_Requests) m_Requests.Clear();
+		UserDataManager.instance.LoginUser();
+		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+
+		Assert.Equal(user.UserId.ToString(), UserDataManager.instance.Proxy.UserInfoData.user_id);
+		Assert.Contains("[user_info]", Assert.Single(m_Requests));
+		Assert.Single(m_Server.Users);
+	}
+}
