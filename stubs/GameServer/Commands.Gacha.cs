@@ -58,34 +58,19 @@ namespace GameServer
 			Pay(u, g);
 
 			var characters = Master("CharacterTable");
-			int topSkill = Master("ExpSkillTable").Max(r => Int(r, "lv"));
 			var results = new List<object>();
 			var items = new List<object>();
 			for (int i = 0; i < g.Num; i++)
 			{
 				var master = characters[m_Random.Next(characters.Count)];
 				int charaId = Int(master, "id");
-				UserCharacterState ch = u.Characters.Find(x => x.MasterId == charaId);
-				int exist = ch == null ? 0 : 1, heart = 0, lvup = 0;
-				if (ch == null) u.Characters.Add(ch = NewCharacter(master));
-				else if (ch.SkillLevel >= topSkill)
-				{
-					heart = GACHA_MAX_SKILL_HEARTS;
-					u.ExtHeart += heart;
-				}
-				else
-				{
-					int before = ch.SkillLevel;
-					ch.SkillExp++;
-					ch.SkillLevel = Master("ExpSkillTable").Where(r => Int(r, "exp") <= ch.SkillExp).Max(r => Int(r, "lv"));
-					lvup = ch.SkillLevel > before ? 1 : 0;
-				}
-				results.Add(new Dictionary<string, object>
-				{
-					["chara_id"] = charaId, ["skill_exp"] = ch.SkillExp, ["skill_lv"] = ch.SkillLevel,
-					["skill_lvmax"] = ch.SkillLevel >= topSkill ? 1 : 0, ["skill_lvup"] = lvup, ["heart"] = heart, ["num"] = i + 1,
-					["exist"] = exist, ["obj_kind"] = 0, ["obj_id"] = 0, ["obj_value"] = 0,
-				});
+				Dictionary<string, object> result = GiveCharacter(u, charaId, master);
+				int heart = (int)result["heart"];
+				result["num"] = i + 1;
+				result["obj_kind"] = 0;
+				result["obj_id"] = 0;
+				result["obj_value"] = 0;
+				results.Add(result);
 				items.Add(heart > 0
 					? new Dictionary<string, object> { ["obj_kind"] = GACHA_KIND_HEART, ["obj_id"] = 0, ["obj_value"] = heart }
 					: new Dictionary<string, object> { ["obj_kind"] = GACHA_KIND_CHARACTER, ["obj_id"] = charaId, ["obj_value"] = 1 });
@@ -116,10 +101,38 @@ namespace GameServer
 				u.Coin -= price;
 				return;
 			}
-			if (u.FreeDiamond + u.Diamond < price) throw new CommandError(BAD_PARAMETER, "ダイヤが足りません");
-			int free = Math.Min(u.FreeDiamond, price);
-			u.FreeDiamond -= free;
-			u.Diamond -= price - free;
+			SpendDiamonds(u, price, BAD_PARAMETER);
+		}
+
+		/// <summary>
+		/// Gives a character as a draw does and answers the part of ApiData.GachaResult that tells what
+		/// came of it (chara_id, exist, heart and the skill fields): a new one joins the user's characters;
+		/// a duplicate adds one skill experience, or, when its skill is already at the top level, turns
+		/// into hearts. master is the character's row of CharacterTable (read only for a new one).
+		/// </summary>
+		Dictionary<string, object> GiveCharacter(UserState u, int charaId, Dictionary<string, object> master)
+		{
+			int topSkill = Master("ExpSkillTable").Max(r => Int(r, "lv"));
+			UserCharacterState ch = u.Characters.Find(x => x.MasterId == charaId);
+			int exist = ch == null ? 0 : 1, heart = 0, lvup = 0;
+			if (ch == null) u.Characters.Add(ch = NewCharacter(master));
+			else if (ch.SkillLevel >= topSkill)
+			{
+				heart = GACHA_MAX_SKILL_HEARTS;
+				u.ExtHeart += heart;
+			}
+			else
+			{
+				int before = ch.SkillLevel;
+				ch.SkillExp++;
+				ch.SkillLevel = Master("ExpSkillTable").Where(r => Int(r, "exp") <= ch.SkillExp).Max(r => Int(r, "lv"));
+				lvup = ch.SkillLevel > before ? 1 : 0;
+			}
+			return new Dictionary<string, object>
+			{
+				["chara_id"] = charaId, ["skill_exp"] = ch.SkillExp, ["skill_lv"] = ch.SkillLevel,
+				["skill_lvmax"] = ch.SkillLevel >= topSkill ? 1 : 0, ["skill_lvup"] = lvup, ["heart"] = heart, ["exist"] = exist,
+			};
 		}
 	}
 }

@@ -88,7 +88,8 @@ namespace GameServer
 				case PRESENT_KIND_CHARACTER:
 					UserCharacterState ch = u.Characters.Find(x => x.MasterId == p.ObjId);
 					if (ch == null && u.Characters.Count >= u.MaxCharacter) return reply;
-					reply["chara"] = GivePresentCharacter(u, p.ObjId, ch);
+					// ApiData.Chara: a new character joins; a duplicate is handled as a gacha draw handles it.
+					reply["chara"] = GiveCharacter(u, p.ObjId, Master("CharacterTable").Find(r => Int(r, "id") == p.ObjId));
 					break;
 			}
 			u.Presents.Remove(p);
@@ -96,31 +97,6 @@ namespace GameServer
 			u.UpdateDate = DateTime.Now;
 			reply["result"] = true;
 			return reply;
-		}
-
-		/// <summary>ApiData.Chara: a new character joins; a duplicate is handled as a gacha draw handles it.</summary>
-		Dictionary<string, object> GivePresentCharacter(UserState u, int charaId, UserCharacterState ch)
-		{
-			int topSkill = Master("ExpSkillTable").Max(r => Int(r, "lv"));
-			int exist = ch == null ? 0 : 1, heart = 0, lvup = 0;
-			if (ch == null) u.Characters.Add(ch = NewCharacter(Master("CharacterTable").Find(r => Int(r, "id") == charaId)));
-			else if (ch.SkillLevel >= topSkill)
-			{
-				heart = GACHA_MAX_SKILL_HEARTS;
-				u.ExtHeart += heart;
-			}
-			else
-			{
-				int before = ch.SkillLevel;
-				ch.SkillExp++;
-				ch.SkillLevel = Master("ExpSkillTable").Where(r => Int(r, "exp") <= ch.SkillExp).Max(r => Int(r, "lv"));
-				lvup = ch.SkillLevel > before ? 1 : 0;
-			}
-			return new Dictionary<string, object>
-			{
-				["chara_id"] = charaId, ["skill_lv"] = ch.SkillLevel, ["skill_exp"] = ch.SkillExp, ["skill_lvup"] = lvup,
-				["skill_lvmax"] = ch.SkillLevel >= topSkill ? 1 : 0, ["heart"] = heart, ["exist"] = exist,
-			};
 		}
 
 		/// <summary>A new present id, above every present of every user.</summary>

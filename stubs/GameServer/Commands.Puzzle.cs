@@ -45,10 +45,7 @@ namespace GameServer
 		{
 			UserState u = c.User;
 			if (!m_PuzzleRuns.ContainsKey(u)) throw new CommandError(BAD_PARAMETER, "パズルが始まっていません");
-			if (u.FreeDiamond + u.Diamond < CONTINUE_DIAMOND) throw new CommandError(BAD_PARAMETER, "ダイヤが足りません");
-			int free = Math.Min(u.FreeDiamond, CONTINUE_DIAMOND);
-			u.FreeDiamond -= free;
-			u.Diamond -= CONTINUE_DIAMOND - free;
+			SpendDiamonds(u, CONTINUE_DIAMOND, BAD_PARAMETER);
 			m_PuzzleRuns[u]++;
 			return new Dictionary<string, object> { ["diamond"] = u.Diamond, ["free_diamond"] = u.FreeDiamond, ["continue_count"] = m_PuzzleRuns[u] };
 		}

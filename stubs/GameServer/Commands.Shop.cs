@@ -79,14 +79,20 @@ namespace GameServer
 			int id = c.Int("receipt");
 			ShopItem e = Exchanges.FirstOrDefault(x => x.Id == id);
 			if (e == null) throw new CommandError(BAD_PARAMETER, "交換できません: " + id);
-			if (u.FreeDiamond + u.Diamond < e.Price) throw new CommandError(PAYMENT_NOT_ENOUGH_DIAMOND, "ダイヤが足りません");
-			int free = Math.Min(u.FreeDiamond, e.Price);
-			u.FreeDiamond -= free;
-			u.Diamond -= e.Price - free;
+			SpendDiamonds(u, e.Price, PAYMENT_NOT_ENOUGH_DIAMOND);
 			if (e.Kind == SHOP_KIND_COIN) u.Coin += e.Value;
 			else u.ExtHeart += e.Value;
 			u.UpdateDate = DateTime.Now;
 			return new Dictionary<string, object>();
+		}
+
+		/// <summary>Takes diamonds from the user, the free ones first, or refuses with the code when the user has too few.</summary>
+		static void SpendDiamonds(UserState u, int price, long code)
+		{
+			if (u.FreeDiamond + u.Diamond < price) throw new CommandError(code, "ダイヤが足りません");
+			int free = Math.Min(u.FreeDiamond, price);
+			u.FreeDiamond -= free;
+			u.Diamond -= price - free;
 		}
 
 		/// <summary>A store purchase: the receipt (the store's purchase data) and its signature; nothing in the reply is read.</summary>

@@ -109,6 +109,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Reset();
             Resources.Reset();
+            Random.Reset();
         }
 
         // ---- destroy and invoke ----

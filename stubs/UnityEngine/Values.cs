@@ -117,6 +117,8 @@ namespace UnityEngine
     public static partial class Random
     {
         static System.Random rng = new System.Random();
+        // Engine.Reset starts the numbers again from a fixed seed, so a reset world plays the same.
+        internal static void Reset() => rng = new System.Random(0);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static Vector3 insideUnitSphere

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -14,56 +10,20 @@ using Object = UnityEngine.Object;
 /// Job 5 around the board: the start, the finish and the result of a battle, continue and pause.
 /// Each test has its own server stand-in and a new account past the tutorial.
 /// </summary>
-public class BattleTests : IDisposable
+public class BattleTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly UserDataManager m_User;
 
 	public BattleTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N")));
-		m_Server = new GameServer.Server(DataFolder());
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		SceneManager.RegisterSceneRoot("PuzzleGame", typeof(PuzzleManager));
-
-		// As the start does: the asset bundles and the master data, then the account.
-		ResourceManager.instance.SERVER_VERSION = m_Server.BundleVersion;
-		var bundles = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => bundles.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket gacha = ApiDataManager.instance.FetchTutorialGachaResult();
-		Run(() => !gacha.isBusy);
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
+		// As the title does: version, asset bundles and master data, then the account past the tutorial.
+		NewDevice(("PuzzleGame", typeof(PuzzleManager)));
+		NewPlayer();
 		m_User = UserDataManager.instance;
-		m_User.LoginUser();
-		Run(() => m_User.Proxy.UserInfoData != null);
 		m_User.FetchTutorial((int)TutorialHandler.TUTORIAL_STEP.FINISH);
 		Run(() => !m_User.IsBusy);
 		m_User.FetchUserCharacters();
 		Run(() => !m_User.IsBusy);
-	}
-
-	static string DataFolder([CallerFilePath] string source = "")
-	{
-		string root = Path.GetDirectoryName(source);
-		while (!Directory.Exists(Path.Combine(root, "data", "master"))) root = Path.GetDirectoryName(root);
-		return Path.Combine(root, "data");
-	}
-
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done)
-	{
-		Assert.True(Engine.RunUntil(done, 3000));
 	}
 
 	/// <summary>What the start popup's OK runs, up to the battle scene.</summary>

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -15,57 +10,18 @@ using Xunit;
 /// popup sends its request and stops at its tabs. The ranking popup stops before its request and
 /// the sheet change buttons are set up past that stop, so the tests send those as they would.
 /// </summary>
-public class EventTests : IDisposable
+public class EventTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
-	readonly UserDataManager m_Data;
 
 	public EventTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "event-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		m_Data = UserDataManager.instance;
-		SceneManager.RegisterSceneRoot("Start", null);
-		SceneManager.RegisterSceneRoot("Event", typeof(EventScreen));
-		SceneManager.LoadScene("Start");
-
 		// A new player as the title makes one: version, assets and master data, the first draw, the
 		// account and its characters.
-		Run(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket first = ApiDataManager.instance.FetchTutorialGachaResult();
-		Run(first);
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
-		m_Data.LoginUser();
-		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
+		NewDevice(("Event", typeof(EventScreen)));
+		m_User = NewPlayer();
 		Run(m_Data.FetchUserCharacters());
-		m_User = m_Server.Users[0];
 	}
-
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); }
-
-	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy && !ApiDataManager.instance.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	static int Count<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Length; }
 
@@ -74,19 +30,7 @@ public class EventTests : IDisposable
 	ApiData.EventInfo Event { get { return ((List<ApiData.EventInfo>)Api(ApiDataEnum.EVENT_INFO))[0]; } }
 
 	/// <summary>Another player with event points, made on the server from another device.</summary>
-	void Rival(string name, int point)
-	{
-		using (var http = new HttpClient())
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + m_Server.Port + "/game/init/exec")
-			{
-				Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["api_param"] = "{\"user_init\":{\"chara_id\":1,\"name\":\"" + name + "\"}}" }),
-			};
-			request.Headers.Add("App-Id", Guid.NewGuid().ToString("N"));
-			http.Send(request).EnsureSuccessStatusCode();
-		}
-		m_Server.AddEventPoint(m_Server.Users.Last(), point);
-	}
+	void Rival(string name, int point) { m_Server.AddEventPoint(OtherPlayer(name), point); }
 
 	/// <summary>The home's data (battles, events, strong enemies), then the event button and the event screen's start.</summary>
 	EventScreen OpenEvent()

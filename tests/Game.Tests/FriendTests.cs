@@ -1,11 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,72 +10,23 @@ using Xunit;
 /// list and the ranking lists stop where their rows need the scene's row templates, so the tests
 /// make the calls of their handlers: the popups they open and the requests they send.
 /// </summary>
-public class FriendTests : IDisposable
+public class FriendTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
-	readonly UserDataManager m_Data;
 
 	public FriendTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "friend-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		m_Data = UserDataManager.instance;
-		SceneManager.RegisterSceneRoot("Start", null);
-		SceneManager.RegisterSceneRoot("Friend", typeof(Friend));
-		SceneManager.RegisterSceneRoot("Ranking", typeof(RankingScene));
-		SceneManager.LoadScene("Start");
-
 		// A new player as the title makes one: version, assets and master data, the first draw, the account.
-		Run(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket first = ApiDataManager.instance.FetchTutorialGachaResult();
-		Run(first);
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
-		m_Data.LoginUser();
-		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
-		m_User = m_Server.Users[0];
+		NewDevice(("Friend", typeof(Friend)), ("Ranking", typeof(RankingScene)));
+		m_User = NewPlayer();
 	}
-
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); }
-
-	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	static string Text(Component c, string name) { return c.transform.Find(name).GetComponent<Text>().text; }
 
-	/// <summary>Another player, made on the server from another device.</summary>
+	/// <summary>Another player, made on the server from another device, with a high score.</summary>
 	GameServer.UserState NewUser(string name, int highScore)
 	{
-		using (var http = new HttpClient())
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + m_Server.Port + "/game/init/exec")
-			{
-				Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["api_param"] = "{\"user_init\":{\"chara_id\":1,\"name\":\"" + name + "\"}}" }),
-			};
-			request.Headers.Add("App-Id", Guid.NewGuid().ToString("N"));
-			http.Send(request).EnsureSuccessStatusCode();
-		}
-		GameServer.UserState user = m_Server.Users.Last();
+		GameServer.UserState user = OtherPlayer(name);
 		user.HighScore = highScore;
 		return user;
 	}

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -13,61 +10,29 @@ using Xunit;
 /// of their handlers in order: the list request, the draw popup and Gacha.ExecGacha, the result
 /// screen's refetches, and the history request.
 /// </summary>
-public class GachaTests : IDisposable
+public class GachaTests : PlayerWorld
 {
 	const int PREMIUM_ONE = 201, PREMIUM_TEN = 202;
 
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
-	readonly UserDataManager m_Data;
 
 	public GachaTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "gacha-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		m_Data = UserDataManager.instance;
-		SceneManager.RegisterSceneRoot("Start", null);
-		SceneManager.RegisterSceneRoot("Gacha", typeof(Gacha));
-		SceneManager.RegisterSceneRoot("GachaEffect", typeof(GachaEffect));
-		SceneManager.RegisterSceneRoot("GachaResult", typeof(GachaResultHandler));
-		SceneManager.LoadScene("Start");
-
 		// A new player as the title makes one: version, assets and master data, the first draw, the
 		// account; then the gacha scene.
-		Run(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket first = ApiDataManager.instance.FetchTutorialGachaResult();
-		Run(first);
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
-		m_Data.LoginUser();
-		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
-		m_User = m_Server.Users[0];
+		NewDevice(("Gacha", typeof(Gacha)), ("GachaEffect", typeof(GachaEffect)), ("GachaResult", typeof(GachaResultHandler)));
+		m_User = NewPlayer();
 		SceneDirector.instance.NextScene(Scenes.GACHA);
 		Run(() => Gacha.instance != null);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		// Gacha listens to Lean Touch's static swipe event until it is destroyed.
 		if (Gacha.instance != null) UnityEngine.Object.Destroy(Gacha.instance.gameObject);
 		Engine.RunFrame();
-		m_Server.Dispose();
-		Engine.Reset();
+		base.Dispose();
 	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); }
 
 	/// <summary>What Gacha.OnClickBanner hands PopupGacha for the diamond gacha (group 20): its one
 	/// and ten draws paid with diamonds fill the "…2" slots; every other slot is -1.</summary>

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,66 +8,20 @@ using Xunit;
 /// itself in the scene stand-in (its banner's parent is the root), so the tests make the calls of
 /// Main's start chain in its order.
 /// </summary>
-public class HomeTests : IDisposable
+public class HomeTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
 
 	public HomeTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		SceneManager.RegisterSceneRoot("Start", typeof(StartScreen));
-		SceneManager.RegisterSceneRoot("Main", typeof(Main));
-		SceneManager.LoadScene("Start");
-
 		// The title's steps for a new player: version, assets and master data, the first draw, the
 		// account, the characters and the finished tutorial; then the home scene.
-		Wait(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket gacha = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
-		UserDataManager.instance.LoginUser();
-		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		NewDevice(("Start", typeof(StartScreen)), ("Main", typeof(Main)));
+		m_User = NewPlayer();
 		Wait(UserDataManager.instance.FetchUserCharacters());
 		Succeeds(UserDataManager.instance.FetchTutorial((int)TutorialHandler.TUTORIAL_STEP.FINISH));
 		SceneManager.LoadScene("Main");
 		Engine.RunFrames(2);
-		m_User = m_Server.Users[0];
-	}
-
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done)
-	{
-		Assert.True(Engine.RunUntil(done, 60 * 60));
-	}
-
-	static HTTPPacket Wait(HTTPPacket packet)
-	{
-		Run(() => !packet.isBusy);
-		Engine.RunFrames(2);
-		return packet;
-	}
-
-	static void Succeeds(int packetNumber)
-	{
-		Run(() => !UserDataManager.instance.IsBusy && !ApiDataManager.instance.IsBusy);
-		Assert.True(HTTP.PacketSuccession(packetNumber));
 	}
 
 	static int Number(Component menu, string name)

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -13,58 +10,22 @@ using Xunit;
 /// of their handlers in order: SortModule, PartyEditModule and PartyBox's save for the party;
 /// the item list, the use request and the character refetch for the power-up.
 /// </summary>
-public class PartyTests : IDisposable
+public class PartyTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
-	readonly UserDataManager m_Data;
 
 	public PartyTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "party-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		SceneManager.RegisterSceneRoot("Start", null);
-		SceneManager.RegisterSceneRoot("Main", null);
-		SceneManager.RegisterSceneRoot("PartySelect", typeof(PartySelectScreen));
-		SceneManager.LoadScene("Start");
-
 		// A new player as the title makes one, then the characters and the party.
-		Run(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket gacha = ApiDataManager.instance.FetchTutorialGachaResult();
-		Run(gacha);
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
-		m_Data = UserDataManager.instance;
-		m_Data.LoginUser();
-		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
+		NewDevice(("Main", null), ("PartySelect", typeof(PartySelectScreen)));
+		m_User = NewPlayer();
 
 		// The user holds every front character and both supports of the master data.
-		m_User = m_Server.Users[0];
 		foreach (int id in new[] { 1, 2, 3, 4, 5001, 5002 })
 			if (!m_User.Characters.Exists(c => c.MasterId == id))
 				m_User.Characters.Add(new GameServer.UserCharacterState { Id = 100 + id, MasterId = id, Type = id > 5000 ? 2 : 1 });
 		Run(m_Data.FetchUserCharacters());
 	}
-
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	static void Run(HTTPPacket packet) { Run(() => !packet.isBusy && !UserDataManager.instance.IsBusy); }
 
 	static int[] Party(ApiData.UserCharacterSet p) { return new[] { p.front_chara_id, p.support_chara_id, p.bottom_chara_id, p.top_chara_id }; }
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,55 +10,19 @@ using Xunit;
 /// their rows need the scene's row template, so the tests make the calls of the rows' handlers:
 /// the scene's receive methods, the list's buttons and the popups they open.
 /// </summary>
-public class PresentTests : IDisposable
+public class PresentTests : PlayerWorld
 {
-	readonly GameServer.Server m_Server;
 	readonly GameServer.UserState m_User;
-	readonly UserDataManager m_Data;
 
 	public PresentTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "present-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		m_Data = UserDataManager.instance;
-		SceneManager.RegisterSceneRoot("Start", null);
-		SceneManager.RegisterSceneRoot("PresentBoxList", typeof(PresentBoxListScene));
-		SceneManager.RegisterSceneRoot("MissionList", typeof(MissionListScene));
-		SceneManager.LoadScene("Start");
-
 		// A new player as the title makes one: version, assets and master data, the first draw, the account.
-		Wait(ApiDataManager.instance.VersionCheck());
-		var assets = ResourceManager.instance.PrepareAssetBundles();
-		Run(() => assets.IsDone);
-		ResourceManager.SaveAssetVersion();
-		MasterDataManager.instance.MasterLoad();
-		Run(() => MasterDataManager.instance.IsReady);
-		HTTPPacket first = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)first.response);
-		m_Data.LoginUser();
-		Run(() => m_Data.Proxy.UserInfoData != null && !m_Data.IsBusy);
-		m_User = m_Server.Users[0];
+		NewDevice(("PresentBoxList", typeof(PresentBoxListScene)), ("MissionList", typeof(MissionListScene)));
+		m_User = NewPlayer();
 	}
 
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	HTTPPacket Wait(HTTPPacket packet) { Run(() => !packet.isBusy && !m_Data.IsBusy); Engine.RunFrames(2); return packet; }
-
-	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+	/// <summary>Waits for the request, the user data manager and two frames more (PlayerWorld's Wait waits for the request alone).</summary>
+	static new HTTPPacket Wait(HTTPPacket packet) { Run(packet); Engine.RunFrames(2); return packet; }
 
 	static T Api<T>(ApiDataEnum key) { return (T)ApiDataManager.instance.GetApiData(key); }
 

@@ -12,69 +12,31 @@ using Xunit;
 /// through the tutorial to the home scene; then the rules it rests on: the reply states, the retry
 /// after an error and the user kept across a restart.
 /// </summary>
-public class StartTests : IDisposable
+public class StartTests : PlayerWorld
 {
 	// The scene table as the start program registers it (build order, root class).
 	static readonly string[] SceneTable = ("Splash:SplashHandler Start:StartScreen Main:Main PuzzleGame:PuzzleManager Result:ResultHandler"
 		+ " Gacha:Gacha GachaEffect:GachaEffect GachaResult:GachaResultHandler PresentBoxList:PresentBoxListScene MissionList:MissionListScene"
 		+ " Event:EventScreen Ranking:RankingScene PartySelect:PartySelectScreen Friend:Friend Training:Training").Split(' ');
 
-	readonly GameServer.Server m_Server;
 	readonly List<string> m_Requests = new List<string>();
 
 	public StartTests()
 	{
-		Engine.Reset();
-		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
-		string data = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(data, "data", "master"))) data = Path.GetDirectoryName(data);
-		m_Server = new GameServer.Server(Path.Combine(data, "data"));
 		m_Server.Log += line => { lock (m_Requests) m_Requests.Add(line); };
-		int port = m_Server.Start();
-		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
 		foreach (string scene in SceneTable) SceneManager.RegisterSceneRoot(scene.Split(':')[0], typeof(EntryPoint).Assembly.GetType(scene.Split(':')[1]));
-		Launch();
+		Restart();
 	}
 
-	public void Dispose()
-	{
-		m_Server.Dispose();
-		Engine.Reset();
-	}
-
-	/// <summary>What the start program does: the game's start method, then the title scene.</summary>
-	static void Launch()
-	{
-		typeof(EntryPoint).GetMethod("OnApplicationStart", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-		SceneManager.LoadScene("Start");
-	}
-
-	static void Run(Func<bool> done) { Assert.True(Engine.RunUntil(done, 60 * 60)); }
-
-	static HTTPPacket Wait(HTTPPacket packet)
-	{
-		Run(() => !packet.isBusy);
-		Engine.RunFrames(2);
-		return packet;
-	}
-
-	static T Find<T>() where T : UnityEngine.Object
+	/// <summary>Waits for one on screen (PlayerWorld's Find does not wait).</summary>
+	static new T Find<T>() where T : UnityEngine.Object
 	{
 		Run(() => UnityEngine.Object.FindObjectOfType<T>() != null);
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
 	static bool In(Scenes scene) { return SceneDirector.instance.NowScene == scene; }
-
-	/// <summary>The title's first draw and the account it makes (as GachaEffect's tutorial login does).</summary>
-	GameServer.UserState NewPlayer()
-	{
-		HTTPPacket gacha = Wait(ApiDataManager.instance.FetchTutorialGachaResult());
-		APIParamBuilder.MakeResponseParam<GashaFirstResponseParam>(API.GASHA_FIRST).Unpack((string)gacha.response);
-		UserDataManager.instance.LoginUser();
-		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
-		return Assert.Single(m_Server.Users);
-	}
 
 	[Fact]
 	public void ANewDeviceAgreesMakesItsAccountThroughTheTutorialAndReachesHome()
@@ -139,6 +101,7 @@ public class StartTests : IDisposable
 
 		// An account moved to another device: back to the title, and the device forgets its user.
 		GameServer.UserState user = NewPlayer();
+		Assert.Single(m_Server.Users);
 		user.Uuid = null;
 		HTTPPacket moved = Wait(UserDataManager.instance.FetchUserInfo());
 		Assert.True(moved.isForced);
@@ -176,9 +139,9 @@ public class StartTests : IDisposable
 	public void TheUserIsKeptAcrossARestartAndLogsInWithUserInfo()
 	{
 		GameServer.UserState user = NewPlayer();
+		Assert.Single(m_Server.Users);
 
-		Engine.Reset();
-		Launch();
+		Restart();
 		Assert.True(CryptographicProtection.IsUserCreated());
 		lock (m_Requests) m_Requests.Clear();
 		UserDataManager.instance.LoginUser();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,17 +14,13 @@ using Offer = SocialOptionDialogHandler.OfferType;
 /// </summary>
 public class TrainingTests : PlayerWorld
 {
-	readonly UserDataManager m_Data;
 	readonly Dictionary<GameServer.UserState, string> m_Devices = new Dictionary<GameServer.UserState, string>();
 
 	public TrainingTests()
 	{
 		NewDevice();
 		SceneManager.RegisterSceneRoot("Training", typeof(Training));
-		m_Data = UserDataManager.instance;
 	}
-
-	void Succeeds(int packetNumber) { Run(() => !m_Data.IsBusy); Assert.True(HTTP.PacketSuccession(packetNumber)); }
 
 	/// <summary>Waits for the request and the frames after it (where the offer list unlocks).</summary>
 	void Settle() { Run(() => !m_Data.IsBusy); Engine.RunFrames(2); }
@@ -57,6 +54,13 @@ public class TrainingTests : PlayerWorld
 		if (tab != TRAINING_OFFER_LIST.FRIEND_LIST) popup.SwitchList((int)tab);
 		Settle();
 		return popup;
+	}
+
+	/// <summary>Whether the scene is there and its start is over (the training scene's start fetches its
+	/// list a moment after it appears; a request sent meanwhile would race it for UserDataManager.IsBusy).</summary>
+	static bool Started(SceneBase scene)
+	{
+		return scene != null && (SceneBase.SCENE_STATE)typeof(SceneBase).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene) == SceneBase.SCENE_STATE.READY;
 	}
 
 	void Close(PopupTrainingOfferList popup) { popup.Hide(); Run(() => UIManager.CountPopup() == 0); }
@@ -171,7 +175,7 @@ public class TrainingTests : PlayerWorld
 
 		// The training scene's cancel button: a "no" in the confirm sends nothing, a "yes" ends it.
 		SceneDirector.instance.NextScene(Scenes.TRAINING);
-		Run(() => Find<Training>() != null && !m_Data.IsBusy);
+		Run(() => Started(Find<Training>()) && !m_Data.IsBusy);
 		Training training = Find<Training>();
 		training.SendTrainingCancel(new Dictionary<string, object> { ["confirm"] = false }, (int)rookie.UserId);
 		Run(() => !m_Data.IsBusy);
