@@ -9,9 +9,4 @@ public class MissionListItemData : EndlessListItemData
 	/// クリア済みか。2, 3 はホームのミッション数に数えない状態
 	/// </summary>
 	public bool IsClear { get { return MissionInfo.state == 2 || MissionInfo.state == 3; } }
-
-	public override int GetID()
-	{
-		return MissionInfo.id;
-	}
 }

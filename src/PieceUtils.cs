@@ -343,10 +343,6 @@ public static class PieceUtils
 			{
 				piece.DestroyPieceBySkill();
 			}
-			else
-			{
-				PuzzleManager.instance.MatchProcessor.DestroyProcess(new Vector2(-1, -1), piece);
-			}
 		}
 	}
 

@@ -3,13 +3,11 @@
 // No store is reached and nothing is paid: every purchase fails with NOT_PAID. Only a test's own call
 // to PayNextPurchase() makes the next purchase succeed; its receipt is the store's purchase data (JSON)
 // signed as the store signs it (HMAC-SHA256 under STORE_KEY, which the game server stand-in checks).
-// A paid purchase stays on the device (billing_receipts.json under Application.persistentDataPath)
+// A paid purchase stays with the store (in this process's memory, not in a file a device could hold)
 // until it is consumed; init reports those as not yet reflected. Each call answers its callback at
 // once.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -28,6 +26,7 @@ public class TecoBillingManager
 	static TecoBillingManager s_Instance;
 	bool m_Started;
 	bool m_PayNext;
+	readonly List<ReceiptInfo> m_Owned = new List<ReceiptInfo>();
 
 	public static TecoBillingManager GetInstance()
 	{
@@ -45,8 +44,7 @@ public class TecoBillingManager
 	{
 		bool first = !m_Started;
 		m_Started = true;
-		List<ReceiptInfo> receipts = Load();
-		callback(new InitResult(first, first ? "" : ALREADY_STARTED, OK, receipts.Count > 0, receipts));
+		callback(new InitResult(first, first ? "" : ALREADY_STARTED, OK, m_Owned.Count > 0, new List<ReceiptInfo>(m_Owned)));
 	}
 
 	public void getProductList(List<string> productIds, Action<ProductResult> callback)
@@ -69,30 +67,26 @@ public class TecoBillingManager
 			{ "productId", productId }, { "purchaseTime", time }, { "purchaseState", 0 }, { "purchaseToken", Guid.NewGuid().ToString("N") },
 		});
 		var info = new ReceiptInfo(receipt, Sign(receipt), productId, time.ToString());
-		List<ReceiptInfo> receipts = Load();
-		receipts.Add(info);
-		Save(receipts);
+		m_Owned.Add(info);
 		callback(new PurchaseResult(true, OK, receipt, productId, info.getSignatureAndroid()));
 	}
 
 	public void consume(string receipt, Action<ConsumeResult> callback)
 	{
-		List<ReceiptInfo> receipts = Load();
-		ReceiptInfo info = receipts.Find(r => r.getReceipt() == receipt);
+		ReceiptInfo info = m_Owned.Find(r => r.getReceipt() == receipt);
 		if (info == null)
 		{
 			callback(new ConsumeResult(false, "not owned", INVALID_CONSUMPTION, receipt, null, null, null));
 			return;
 		}
-		receipts.Remove(info);
-		Save(receipts);
+		m_Owned.Remove(info);
 		callback(new ConsumeResult(true, "", OK, receipt, info.getProductId(), info.getDate(), info.getSignatureAndroid()));
 	}
 
-	/// <summary>Forgets every purchase kept on the device.</summary>
+	/// <summary>Forgets every purchase not yet consumed.</summary>
 	public void allReceiptDelete()
 	{
-		File.Delete(FilePath);
+		m_Owned.Clear();
 	}
 
 	static string Sign(string data)
@@ -101,23 +95,6 @@ public class TecoBillingManager
 		{
 			return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(data)));
 		}
-	}
-
-	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "billing_receipts.json"); } }
-
-	static List<ReceiptInfo> Load()
-	{
-		if (!File.Exists(FilePath)) return new List<ReceiptInfo>();
-		return ((List<object>)MiniJSON.Json.Deserialize(File.ReadAllText(FilePath))).Cast<Dictionary<string, object>>()
-			.Select(r => new ReceiptInfo((string)r["receipt"], (string)r["signature"], (string)r["productId"], (string)r["date"])).ToList();
-	}
-
-	static void Save(List<ReceiptInfo> receipts)
-	{
-		File.WriteAllText(FilePath, MiniJSON.Json.Serialize(receipts.Select(r => (object)new Dictionary<string, object>
-		{
-			{ "receipt", r.getReceipt() }, { "signature", r.getSignatureAndroid() }, { "productId", r.getProductId() }, { "date", r.getDate() },
-		}).ToList()));
 	}
 }
 

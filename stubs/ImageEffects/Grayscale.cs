@@ -1,12 +1,10 @@
 // Stands in for the Grayscale image effect of Unity's Standard Assets (UnityStandardAssets.ImageEffects):
-// a plain component that keeps its values; nothing is drawn.
+// a plain component that GrayscaleControl finds and turns on or off; nothing is drawn.
 using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects
 {
 	public class Grayscale : MonoBehaviour
 	{
-		public Texture textureRamp;
-		public float rampOffset;
 	}
 }

@@ -90,11 +90,6 @@ namespace Spine
 			return entry;
 		}
 
-		public TrackEntry GetCurrent(int trackIndex)
-		{
-			return trackIndex < m_Tracks.Count ? m_Tracks.Items[trackIndex] : null;
-		}
-
 		public void Update(float delta)
 		{
 			for (int i = 0; i < m_Tracks.Count; i++)
@@ -106,16 +101,9 @@ namespace Spine
 
 	public class Event
 	{
-		public string Name;
-		public int Int;
-		public float Float;
-		public string String;
 	}
 
 	public class AtlasPage
 	{
-		public string name;
-		public object rendererObject;
-		public int width, height;
 	}
 }

@@ -16,12 +16,6 @@ namespace Spine
 			Items[Count++] = item;
 		}
 
-		public void Clear()
-		{
-			Array.Clear(Items, 0, Count);
-			Count = 0;
-		}
-
 		public IEnumerator<T> GetEnumerator()
 		{
 			for (int i = 0; i < Count; i++) yield return Items[i];

@@ -40,13 +40,8 @@ namespace Spine.Unity
 	[System.AttributeUsage(System.AttributeTargets.Field)]
 	public class SpineAnimationAttribute : System.Attribute
 	{
-		public string startsWith;
-		public string dataField;
-
-		public SpineAnimationAttribute(string startsWith = "", string dataField = "")
+		public SpineAnimationAttribute(string startsWith, string dataField)
 		{
-			this.startsWith = startsWith;
-			this.dataField = dataField;
 		}
 	}
 }

@@ -21,8 +21,8 @@ namespace UnityEngine
 
     public sealed partial class WaitForSeconds : YieldInstruction
     {
-        internal readonly float Seconds;
-        public WaitForSeconds(float seconds) { Seconds = seconds; }
+        internal readonly float m_Seconds;   // named as in Unity: CoroutineProcessor reads it by reflection
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
@@ -30,6 +30,5 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 }

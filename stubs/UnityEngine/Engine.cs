@@ -47,8 +47,7 @@ namespace UnityEngine
         {
             if (WWW.InFlight > 0) Thread.Sleep(1);
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
-            Time.deltaTime = deltaTime * Time.timeScale;
+            Time.deltaTime = deltaTime;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             InFrame = true;
@@ -160,7 +159,7 @@ namespace UnityEngine
             var y = co.Routine.Current;
             co.Waiting = y;
             co.ResumeFrame = Time.frameCount + 1;
-            if (y is WaitForSeconds w) co.WaitUntil = Time.time + w.Seconds;
+            if (y is WaitForSeconds w) co.WaitUntil = Time.time + w.m_Seconds;
             else if (y is WaitForEndOfFrame && !endOfFramePhase) co.ResumeFrame = Time.frameCount;
             else if (y is IEnumerator nested) co.Waiting = Start(co.Owner, nested, null);
         }

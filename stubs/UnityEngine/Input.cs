@@ -2,7 +2,7 @@
 // Touch and Physics2D. No device is attached: no touches, no keys, no buttons, no colliders.
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public enum KeyCode { Escape = 27, Space = 32 }
 

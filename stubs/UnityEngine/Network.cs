@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly Dictionary<string, string> hosts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public static void Set(string host, string address) { lock (hosts) hosts[host] = address; }
-        public static void Clear() { lock (hosts) hosts.Clear(); }
 
         // The url sent for a game url, or null when its host is not mapped.
         internal static string Resolve(string url)
@@ -55,7 +54,6 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
@@ -69,8 +67,6 @@ namespace UnityEngine
             }
         }
 
-        public WWW(string url) : this(url, null, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, null) { }
 
         WWW(string url, byte[] postData, Dictionary<string, string> headers, string cacheFile)
@@ -135,7 +131,6 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) => new WWW(url, null, null, CachePath(url, hash.ToString()));
-        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, null, null, CachePath(url, version.ToString()));
 
         internal static string CachePath(string url, string version)
         {

@@ -154,7 +154,6 @@ namespace UnityEngine
         }
 
         public string[] GetAllAssetNames() => entries.Keys.ToArray();
-        public bool Contains(string name) => Entry(name) != null;
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name, Type type)
@@ -176,7 +175,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             var asset = LoadAsset<T>(name);
-            return new AssetBundleRequest { isDone = true, asset = asset, allAssets = asset == null ? new Object[0] : new Object[] { asset } };
+            return new AssetBundleRequest { isDone = true, asset = asset };
         }
 
         public void Unload(bool unloadAllLoadedObjects) => destroyed = true;
@@ -185,7 +184,6 @@ namespace UnityEngine
     public partial class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; }
     }
 
     public partial class AssetBundleManifest : Object
@@ -224,7 +222,7 @@ namespace UnityEngine
         }
     }
 
-    public partial struct Hash128 : IEquatable<Hash128>
+    public partial struct Hash128
     {
         readonly ulong high, low;
         Hash128(ulong high, ulong low) { this.high = high; this.low = low; }
@@ -237,12 +235,6 @@ namespace UnityEngine
             return new Hash128(h, l);
         }
 
-        public bool isValid => high != 0 || low != 0;
         public override string ToString() => high.ToString("x16") + low.ToString("x16");
-        public bool Equals(Hash128 other) => high == other.high && low == other.low;
-        public override bool Equals(object obj) => obj is Hash128 h && Equals(h);
-        public override int GetHashCode() => HashCode.Combine(high, low);
-        public static bool operator ==(Hash128 a, Hash128 b) => a.Equals(b);
-        public static bool operator !=(Hash128 a, Hash128 b) => !a.Equals(b);
     }
 }

@@ -4,16 +4,13 @@
 // unregistered scene gets an empty root), prepared like a prefab stand-in before its Awake.
 // When the load happens: LoadScene called during a frame loads at the end of that frame (after
 // LateUpdate), as Unity does; called outside a frame (the start program, a test) it loads at once.
-// LoadSceneAsync always loads at the end of the current (or next) frame; its operation is then done.
-// A Single load first destroys every root object not kept by DontDestroyOnLoad. The build index is
-// the scene's position in the table (-1 if not registered). Engine.OnSceneLoaded is called after.
+// A load first destroys every root object not kept by DontDestroyOnLoad. The build index is the
+// scene's position in the table (-1 if not registered). Engine.OnSceneLoaded is called after.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public partial struct Scene
     {
         public string name { get; internal set; }
@@ -23,7 +20,7 @@ namespace UnityEngine.SceneManagement
     public static partial class SceneManager
     {
         static readonly List<(string name, Type root)> table = new List<(string, Type)>();
-        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static readonly List<string> pending = new List<string>();
         static Scene active = new Scene { name = "", buildIndex = -1 };
 
         public static void RegisterSceneRoot(string sceneName, Type rootClass)
@@ -34,30 +31,17 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
-            if (Engine.InFrame) pending.Add((sceneName, mode, null));
-            else Load(sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            var op = new AsyncOperation();
-            pending.Add((sceneName, mode, op));
-            return op;
+            if (Engine.InFrame) pending.Add(sceneName);
+            else Load(sceneName);
         }
 
         internal static void LoadPending()
         {
             var list = pending.ToArray();
             pending.Clear();
-            foreach (var p in list)
-            {
-                Load(p.name, p.mode);
-                if (p.op != null) p.op.isDone = true;
-            }
+            foreach (var name in list) Load(name);
         }
 
         internal static void Reset()
@@ -66,15 +50,12 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = "", buildIndex = -1 };
         }
 
-        static void Load(string sceneName, LoadSceneMode mode)
+        static void Load(string sceneName)
         {
             int index = table.FindIndex(e => e.name == sceneName);
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (var go in Engine.gameObjects.ToArray())
-                    if (!go.destroyed && !go.isAsset && !go.keep && go.transform.parent == null) Object.DestroyNow(go);
-                active = new Scene { name = sceneName, buildIndex = index };
-            }
+            foreach (var go in Engine.gameObjects.ToArray())
+                if (!go.destroyed && !go.isAsset && !go.keep && go.transform.parent == null) Object.DestroyNow(go);
+            active = new Scene { name = sceneName, buildIndex = index };
             var root = Assets.Build(sceneName, index >= 0 ? table[index].root : null);
             root.isAsset = false;
             root.RefreshActivation();

@@ -1,7 +1,6 @@
 // Part of the stand-in for the Unity engine (a plain replacement, nothing drawn or heard):
 // UnityEngine.UI. The components hold the values the game sets and reads; nothing is laid out or
 // drawn.
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -30,7 +29,7 @@ namespace UnityEngine.UI
 
     public partial class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Tiled }
 
         public Sprite sprite { get; set; }
         public Type type { get; set; }
@@ -68,19 +67,6 @@ namespace UnityEngine.UI
     public partial class InputField : Selectable
     {
         public string text { get; set; } = "";
-    }
-
-    public partial class Dropdown : Selectable
-    {
-        public partial class OptionData
-        {
-            public string text { get; set; }
-            public OptionData(string text) { this.text = text; }
-        }
-        int current;
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        // As in Unity, the value is an index into the options and does not change while there are none.
-        public int value { get => current; set { if (options.Count > 0) current = Mathf.Clamp(value, 0, options.Count - 1); } }
     }
 
     public partial class ScrollRect : UIBehaviour

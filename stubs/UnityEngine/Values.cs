@@ -134,28 +134,11 @@ namespace UnityEngine
         }
     }
 
-    public partial struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    // Evaluates by straight lines between the keys (Unity uses tangents); no keys gives 0.
+    // A curve gets its keys only from scene or prefab data, which the stand-ins do not carry (the game
+    // sets none), so every curve here has none; as in Unity, a curve without keys evaluates to 0.
     public partial class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public float Evaluate(float time)
-        {
-            if (keys == null || keys.Length == 0) return 0f;
-            if (time <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                var a = keys[i - 1]; var b = keys[i];
-                if (time <= b.time) return b.time == a.time ? b.value : a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-            }
-            return keys[keys.Length - 1].value;
-        }
+        public float Evaluate(float time) => 0f;
     }
 
     public partial struct LayerMask

@@ -1,12 +1,11 @@
 // Stands in for the web view plug-in's WebViewObject that PopupWebview drives: a plain component
-// that keeps the page, margins and visibility it is given; nothing is loaded or drawn.
+// that keeps the page and visibility it is given; nothing is loaded or drawn.
 using System;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
 	public string Url;
-	public Vector4 Margins;
 	public bool Visible;
 	Action<string> m_Callback;
 
@@ -22,7 +21,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(Vector4 margins)
 	{
-		Margins = margins;
 	}
 
 	public void SetVisibility(bool v)

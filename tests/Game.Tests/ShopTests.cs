@@ -17,6 +17,8 @@ public class ShopTests : PlayerWorld
 
 	public ShopTests()
 	{
+		// The store keeps a paid purchase until it is consumed; each test starts with none.
+		TecoBillingManager.GetInstance().allReceiptDelete();
 		NewDevice();
 		m_User = NewPlayer();
 	}
