@@ -2,6 +2,11 @@
 // Every GameObject carries a RectTransform as its transform (UI and scene objects alike).
 // An "asset" GameObject (a prefab template, or a scene root while it is being prepared) is never
 // active in the hierarchy, so no message runs on it; Instantiate gives active copies.
+// Scene and prefab stand-ins (their roots, the placeholders made under them and clones of those)
+// are "scene parts": there GetComponent of a concrete component that finds none adds a blank one,
+// kept from then on, as the real scene would hold it (a game class prepared like a prefab root).
+// GameObject.Find of a plain name that finds nothing gives a blank child of the current scene's
+// root; a path gives null.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +19,8 @@ namespace UnityEngine
         internal bool selfActive = true;
         internal bool isAsset;
         internal bool keep;        // DontDestroyOnLoad
+        internal bool scenePart;
+        internal bool holder;      // a blank parent that the stand-in made for one part
         internal bool activeState; // activeInHierarchy as last announced with Awake/OnEnable/OnDisable
         readonly Transform tr;
 
@@ -29,6 +36,20 @@ namespace UnityEngine
             activeState = activeInHierarchy;
         }
         internal static GameObject CreateAsset(string name) => new GameObject(name, true);
+
+        // A blank scene part under parent, and a blank parent for the part called name.
+        internal static GameObject ScenePart(string name, Transform parent)
+        {
+            var go = new GameObject(name) { scenePart = true };
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+        internal static Transform Holder(string name, Transform parent)
+        {
+            var go = ScenePart(name + "Root", parent);
+            go.holder = true;
+            return go.transform;
+        }
 
         public Transform transform => tr;
         public GameObject gameObject => this;
@@ -75,7 +96,7 @@ namespace UnityEngine
         internal Component AddComponentRaw(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+                if (req.m_Type0 != null && Existing(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (typeof(Transform).IsAssignableFrom(type)) return tr;
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
@@ -92,7 +113,18 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(Type type)
+        {
+            var found = Existing(type);
+            if (found != null || !scenePart || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)
+                || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return found;
+            found = AddComponentRaw(type);
+            if (type.Assembly != typeof(Object).Assembly) Assets.Prepare(found, 2);
+            if (activeState) found.Activate();
+            return found;
+        }
+
+        internal Component Existing(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -113,7 +145,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (var t = tr; t != null; t = t.parent)
-                if (t.gameObject.GetComponent(typeof(T)) is Component c) return (T)(object)c;
+                if (t.gameObject.Existing(typeof(T)) is Component c) return (T)(object)c;
             return default;
         }
 
@@ -125,7 +157,9 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (go.name == name || name.Contains('/') && go.PathMatches(name)) return go;
             }
-            return null;
+            var root = SceneManagement.SceneManager.root;
+            if (name.Contains('/') || root == null) return null;
+            return root.transform.Find(name).gameObject;
         }
 
         bool PathMatches(string path)

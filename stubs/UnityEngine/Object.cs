@@ -75,6 +75,8 @@ namespace UnityEngine
         {
             var copy = GameObject.CreateAsset(src.name);
             copy.selfActive = src.selfActive;
+            copy.scenePart = src.scenePart;
+            copy.holder = src.holder;
             copy.tag = src.tag;
             copy.layer = src.layer;
             map[src] = copy;

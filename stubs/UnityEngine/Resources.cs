@@ -2,11 +2,14 @@
 // TextAsset, AssetBundle, AssetBundleRequest, AssetBundleManifest and Hash128, and the prefab
 // stand-in.
 // Prefab stand-in: loading ".../Name" as a GameObject gives a template GameObject named Name carrying
-// the game's component class called Name (if there is one). Its [SerializeField] and public fields
-// holding a GameObject or a Component get a blank child GameObject named after the field (with that
-// component), two levels deep; null arrays become empty arrays and null lists new lists. Scene roots
-// are prepared the same way. Sprites, textures, clips, materials... are blank placeholders; a
-// TextAsset from Resources is null (there are no resource files).
+// the game's component class called Name (if there is one), or the class that the stand-in's own
+// Resources.RegisterPrefabRoot names for Name. Its [SerializeField] and public fields holding a
+// GameObject or a Component get a blank GameObject named after the field (with that component),
+// each under its own blank parent "<field>Root", two levels deep; null arrays become empty arrays
+// and null lists new lists. Scene roots are prepared the same way. Sprites, textures, clips,
+// materials... are blank placeholders; a TextAsset from Resources is null. LoadAll gives a
+// placeholder for each file in that folder of the folder set with the stand-in's own
+// Resources.SetFolder (the built-in assets the project ships, as empty files), none without it.
 // Asset bundle: a zip archive; an asset's name is its entry's file name without extension
 // (case-insensitive; the full entry name works too). Entries load as TextAsset, other types as
 // placeholders named after the asset. The manifest bundle holds an entry "AssetBundleManifest"
@@ -27,6 +30,11 @@ namespace UnityEngine
     public static partial class Resources
     {
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        internal static readonly Dictionary<string, Type> prefabRoots = new Dictionary<string, Type>();
+        static string folder;
+
+        public static void RegisterPrefabRoot(string prefabName, Type rootClass) => prefabRoots[prefabName] = rootClass;
+        public static void SetFolder(string path) => folder = path;
 
         public static Object Load(string path) => Load(path, typeof(GameObject));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -38,7 +46,13 @@ namespace UnityEngine
             return asset;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var dir = folder == null ? null : Path.Combine(folder, path);
+            if (dir == null || !Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Load<T>(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f))).ToArray();
+        }
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
         internal static void Reset() => loaded.Clear();
@@ -60,7 +74,7 @@ namespace UnityEngine
             return placeholder;
         }
 
-        internal static GameObject Prefab(string name) => Build(name, GameType(name));
+        internal static GameObject Prefab(string name) => Build(name, Resources.prefabRoots.TryGetValue(name, out var root) ? root : GameType(name));
 
         // The game's (non-UnityEngine) component class with this simple name (any case, as asset paths), or null.
         internal static Type GameType(string name)
@@ -86,12 +100,13 @@ namespace UnityEngine
         internal static GameObject Build(string name, Type rootClass)
         {
             var go = GameObject.CreateAsset(name);
+            go.scenePart = true;
             if (rootClass != null) go.AddComponentRaw(rootClass);
             foreach (var c in go.components.ToArray()) Prepare(c, 2);
             return go;
         }
 
-        static void Prepare(Component c, int depth)
+        internal static void Prepare(Component c, int depth)
         {
             if (depth <= 0) return;
             for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -107,8 +122,7 @@ namespace UnityEngine
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                     {
-                        var child = new GameObject(f.Name);
-                        child.transform.SetParent(c.transform, false);
+                        var child = GameObject.ScenePart(f.Name, GameObject.Holder(f.Name, c.transform));
                         if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                         var comp = child.AddComponentRaw(ft);
                         f.SetValue(c, comp);

@@ -22,6 +22,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<(string name, Type root)> table = new List<(string, Type)>();
         static readonly List<string> pending = new List<string>();
         static Scene active = new Scene { name = "", buildIndex = -1 };
+        internal static GameObject root;
 
         public static void RegisterSceneRoot(string sceneName, Type rootClass)
         {
@@ -48,6 +49,7 @@ namespace UnityEngine.SceneManagement
         {
             pending.Clear();
             active = new Scene { name = "", buildIndex = -1 };
+            root = null;
         }
 
         static void Load(string sceneName)
@@ -56,7 +58,7 @@ namespace UnityEngine.SceneManagement
             foreach (var go in Engine.gameObjects.ToArray())
                 if (!go.destroyed && !go.isAsset && !go.keep && go.transform.parent == null) Object.DestroyNow(go);
             active = new Scene { name = sceneName, buildIndex = index };
-            var root = Assets.Build(sceneName, index >= 0 ? table[index].root : null);
+            root = Assets.Build(sceneName, index >= 0 ? table[index].root : null);
             root.isAsset = false;
             root.RefreshActivation();
             Engine.OnSceneLoaded?.Invoke(sceneName);

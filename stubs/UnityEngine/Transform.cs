@@ -43,17 +43,28 @@ namespace UnityEngine
             go.RefreshActivation();
         }
 
-        // Finds a child by name, or by a path of names separated by '/'; inactive children count.
+        // Finds a child by name, or by a path of names separated by '/'; inactive children count, and
+        // so do the children of a stand-in's blank parents. In a scene part each missing part becomes
+        // a blank part: a name alone (the game also looks names up through the whole tree) under its
+        // own blank parent "<name>Root", as a field's placeholder sits; a path's parts each a child
+        // of the one before.
         public Transform Find(string path)
         {
+            var parts = path.Split('/');
             var t = this;
-            foreach (var part in path.Split('/'))
+            foreach (var part in parts)
             {
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
+                var next = t.Child(part);
+                if (next == null && t.go.scenePart)
+                    next = GameObject.ScenePart(part, parts.Length == 1 ? GameObject.Holder(part, t) : t).transform;
+                if (next == null) return null;
+                t = next;
             }
             return t;
         }
+
+        Transform Child(string name) => children.FirstOrDefault(c => c.name == name)
+            ?? children.Where(c => c.go.holder).SelectMany(c => c.children).FirstOrDefault(c => c.name == name);
         public Transform FindChild(string path) => Find(path);
 
         public void SetSiblingIndex(int index)

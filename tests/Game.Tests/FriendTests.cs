@@ -6,9 +6,8 @@ using Xunit;
 
 /// <summary>
 /// Jobs 10 (rankings) and 11 (friends and hearts) against the game server stand-in, with other
-/// players made on the server beside the one the title makes. The friend list, the search result
-/// list and the ranking lists stop where their rows need the scene's row templates, so the tests
-/// make the calls of their handlers: the popups they open and the requests they send.
+/// players made on the server beside the one the title makes: the friend scene's search, its result
+/// list and the confirmation its rows open, the heart and release handlers, and the rankings.
 /// </summary>
 public class FriendTests : PlayerWorld
 {
@@ -39,14 +38,17 @@ public class FriendTests : PlayerWorld
 		return Find<Friend>();
 	}
 
-	/// <summary>The result list PopupFriendSearch.OnSearch opens for an id, once its search is answered.</summary>
+	/// <summary>The friend scene's search button, the id typed and searched: the result list
+	/// (PopupFriendList), once its search is answered.</summary>
 	PopupFriendSearchResult Search(string id)
 	{
-		var data = new Dictionary<string, object> { ["type"] = ((int)TYPE_LIST_FRIEND.SEARCH_FRIEND).ToString(), ["id"] = id };
-		var popup = (PopupFriendSearchResult)UIManager.ShowPopup("PopupFriendSearchResult", data);
+		Find<Friend>().OnFriendSearch();
+		PopupFriendSearch search = Find<PopupFriendSearch>();
+		search.transform.Find("m_IdField").GetComponent<InputField>().text = id;
+		search.OnSearch();
 		Run(() => !m_Data.IsBusy);
 		Engine.RunFrames(2);
-		return popup;
+		return Find<PopupFriendSearchResult>();
 	}
 
 	/// <summary>Waits for a PopupCommon, closes it with OK (or NO) and waits till it is gone; returns its message.</summary>
@@ -65,18 +67,13 @@ public class FriendTests : PlayerWorld
 	{
 		GameServer.UserState other = NewUser("ライバル", 100);
 		Friend friend = OpenFriend();
-		friend.OnFriendSearch();
-		Assert.NotNull(Find<PopupFriendSearch>());
-		Find<PopupFriendSearch>().Hide();
-
 		PopupFriendSearchResult result = Search(other.CryptedUserId);
 		ApiData.FriendSearchResult found = Assert.Single(m_Data.Proxy.FriendSearchResult);
 		Assert.Equal("ライバル", found.name);
 		Assert.False(found.following);
-		result.OnNO();
 
-		var confirm = (PopupFriendSearchedConfirm)UIManager.ShowPopup("PopupFriendSearchedConfirm", new Dictionary<string, object> { ["info_user_searched"] = found });
-		confirm.OnYES();
+		result.OnClickList(0);
+		Find<PopupFriendSearchedConfirm>().OnYES();
 		Assert.Equal("フレンド登録が完了しました", ClosePopupCommon(true));
 		Assert.Equal(new[] { m_User.UserId, other.UserId }, m_Data.Proxy.RankingFriend.Select(r => (long)r.user_id).OrderBy(x => x));
 
@@ -129,6 +126,7 @@ public class FriendTests : PlayerWorld
 	public void AnIdThatMatchesNobodyShowsTheNoUserText()
 	{
 		NewUser("ライバル", 100);
+		OpenFriend();
 		PopupFriendSearchResult result = Search("NOBODY");
 		Assert.Empty(m_Data.Proxy.FriendSearchResult);
 		Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(result, "m_TextBody"));

@@ -5,10 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 6 (gacha) against the game server stand-in. The gacha scenes stop where they look for their
-/// scene's objects (the camera, the list's parts, the effect's root), so the tests make the calls
-/// of their handlers in order: the list request, the draw popup and Gacha.ExecGacha, the result
-/// screen's refetches, and the history request.
+/// Job 6 (gacha) against the game server stand-in. The gacha list builds itself, but its banner
+/// tap reads UIManager's popup root by a path (UIManager(Clone)/Root/Popup) that the prefab
+/// stand-in does not hold, and the effect stops at its manager's serialized arrays; so the tests
+/// make the calls of their handlers in order: the list request, the draw popup and
+/// Gacha.ExecGacha, the result screen's refetches, and the history request.
 /// </summary>
 public class GachaTests : PlayerWorld
 {

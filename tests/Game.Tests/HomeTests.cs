@@ -4,9 +4,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 (home) and 15 (settings) against the game server stand-in. The home scene's root hides
-/// itself in the scene stand-in (its banner's parent is the root), so the tests make the calls of
-/// Main's start chain in its order.
+/// Jobs 2 (home) and 15 (settings) against the game server stand-in: the home scene's own start
+/// chain (news, main data, banners, then its popups), the header, and the settings popups.
 /// </summary>
 public class HomeTests : PlayerWorld
 {
@@ -15,13 +14,11 @@ public class HomeTests : PlayerWorld
 	public HomeTests()
 	{
 		// The title's steps for a new player: version, assets and master data, the first draw, the
-		// account, the characters and the finished tutorial; then the home scene.
+		// account, the characters and the finished tutorial.
 		NewDevice(("Start", typeof(StartScreen)), ("Main", typeof(Main)));
 		m_User = NewPlayer();
 		Wait(UserDataManager.instance.FetchUserCharacters());
 		Succeeds(UserDataManager.instance.FetchTutorial((int)TutorialHandler.TUTORIAL_STEP.FINISH));
-		SceneManager.LoadScene("Main");
-		Engine.RunFrames(2);
 	}
 
 	static int Number(Component menu, string name)
@@ -31,8 +28,15 @@ public class HomeTests : PlayerWorld
 
 	static T Popup<T>() where T : UIPopup
 	{
-		Engine.RunFrames(2);
+		Run(() => UnityEngine.Object.FindObjectOfType<T>() != null);
 		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>The home scene, through its start chain to its first popup: the forced news.</summary>
+	static PopupWebview Home()
+	{
+		SceneManager.LoadScene("Main");
+		return Popup<PopupWebview>();
 	}
 
 	[Fact]
@@ -44,26 +48,18 @@ public class HomeTests : PlayerWorld
 		m_User.ExtHeart = 2;
 		Wait(UserDataManager.instance.FetchUserInfo());
 
-		UIManager.UpdateHeaderMenu();
+		Home().Hide();
 		HeaderMenu header = UIManager.GetHeaderMenuWithoutCreate();
 		Assert.Equal(1234, Number(header, "m_NumCoin"));
 		Assert.Equal(37, Number(header, "m_NumDiamond"));
 		Assert.Equal(2, Number(header, "m_NumHeartExt"));
 		Assert.Equal(m_User.Name, header.transform.Find("m_TextUserName").GetComponent<UnityEngine.UI.Text>().text);
 
-		Succeeds(UserDataManager.instance.FetchNews());
-		Succeeds(UserDataManager.instance.RequestDataForMain());
-		Succeeds(ApiDataManager.instance.FetchTitleBanners());
-		Succeeds(UserDataManager.instance.FetchTrainingPopup());
-		var bonus = (List<ApiData.LoginBonusData>)ApiDataManager.instance.GetApiData(ApiDataEnum.LOGIN_BONUS);
-		Assert.Equal(1, bonus.Count);
-
-		bool over = false;
-		PopupLoginBonus.ShowPopupLoginBonus(bonus, () => over = true, UserDataManager.instance, bonus.Count == 1);
 		PopupLoginBonus popup = Popup<PopupLoginBonus>();
 		Assert.Equal("1日目", popup.transform.Find("txtDay").GetComponent<UnityEngine.UI.Text>().text);
 		popup.OnClick_Close();
-		Run(() => over);
+		GameObject banInput = UnityEngine.Object.FindObjectOfType<Main>().transform.Find("banInput").gameObject;
+		Run(() => !banInput.activeSelf);
 		Assert.Equal(0, UIManager.CountPopup());
 
 		// A reply without a bonus (false) leaves none, so the chain goes straight on.
@@ -74,20 +70,12 @@ public class HomeTests : PlayerWorld
 	[Fact]
 	public void ForcedNewsOpensItsInfoPageInTheWebView()
 	{
-		Succeeds(UserDataManager.instance.FetchNews());
+		PopupWebview popup = Home();
 		List<ApiData.News> forced = UserDataManager.instance.GetUnreadNewsSortByPriority(NewsType.FORCE);
 		Assert.Equal(1, forced.Count);
-
-		string cryptId = UserDataManager.instance.Proxy.UserInfoData.crypted_user_id;
-		var data = new Dictionary<string, object> { ["title"] = forced[0].title, ["url"] = GlobalSettings.InfoPage(forced[0].id.ToString(), cryptId) };
-		bool closed = false;
-		UIManager.ShowPopup("PopupWebview", data, x => closed = true);
-		PopupWebview popup = Popup<PopupWebview>();
 		WebViewObject web = popup.GetComponentInChildren<WebViewObject>();
-		Assert.Equal(GlobalSettings.InfoPage(forced[0].id.ToString(), cryptId), web.Url);
+		Assert.Equal(GlobalSettings.InfoPage(forced[0].id.ToString(), m_User.CryptedUserId), web.Url);
 		Assert.True(web.Visible);
-		popup.Hide();
-		Run(() => closed);
 	}
 
 	[Fact]
@@ -125,7 +113,7 @@ public class HomeTests : PlayerWorld
 	[Fact]
 	public void SoundVolumesSetThroughTheWidgetAreKeptAfterARestart()
 	{
-		SoundSettingWidget widget = ResourceManager.LoadPrefab("Prefabs/UI/SoundSettingWidget").GetComponent<SoundSettingWidget>();
+		SoundSettingWidget widget = SoundSettings();
 		Slider(widget, "m_BGM").value = 0.2f;
 		widget.OnBGMChange(0.2f);
 		Slider(widget, "m_SFX").value = 0.3f;
@@ -133,11 +121,19 @@ public class HomeTests : PlayerWorld
 		Slider(widget, "m_VFX").value = 0.4f;
 		widget.OnVFXChange(0.4f);
 
-		Engine.Reset();
-		widget = ResourceManager.LoadPrefab("Prefabs/UI/SoundSettingWidget").GetComponent<SoundSettingWidget>();
+		Restart();
+		widget = SoundSettings();
 		Assert.Equal(0.2f, Slider(widget, "m_BGM").value);
 		Assert.Equal(0.3f, Slider(widget, "m_SFX").value);
 		Assert.Equal(0.4f, Slider(widget, "m_VFX").value);
+	}
+
+	/// <summary>The settings popup's sound button.</summary>
+	static SoundSettingWidget SoundSettings()
+	{
+		((PopupSetting)UIManager.ShowPopup("PopupSetting")).OnButtonClick(1);
+		Engine.RunFrames(2);
+		return UnityEngine.Object.FindObjectOfType<SoundSettingWidget>();
 	}
 
 	static UnityEngine.UI.Slider Slider(SoundSettingWidget widget, string name)

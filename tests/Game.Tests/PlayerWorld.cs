@@ -24,6 +24,8 @@ public abstract class PlayerWorld : IDisposable
 		m_Server = new GameServer.Server(Path.Combine(data, "data"));
 		int port = m_Server.Start();
 		foreach (string host in new[] { "game-server.example", "game.example", "downloads.example" }) HostMap.Set(host, "127.0.0.1:" + port);
+		Resources.SetFolder(Path.Combine(data, "data", "Resources"));
+		Program.RegisterPrefabs();
 	}
 
 	/// <summary>The game's user data manager on this device.</summary>

@@ -6,10 +6,9 @@ using Xunit;
 
 /// <summary>
 /// Job 13 (shop) against the game server and billing stand-ins (the store answers unpaid unless the
-/// test pays). The diamond shop's list stops where it looks for its prefab's parts, so the tests make
-/// its calls in its order (list, billingStart, getProductList, then ExecBuy's purchase, receipt,
-/// user info, consume and result); its recovery of unconsumed purchases runs as its own. The coin
-/// exchange's confirmation (prefab PopupCoinExchange_Confirmation) is opened by its class's name.
+/// test pays). The diamond shop runs its own chain: its list, billingStart and getProductList, its
+/// rows' buy handler (ExecBuy's purchase, receipt, user info, consume and result), and its recovery
+/// of purchases that a stopped game left unconsumed.
 /// </summary>
 public class ShopTests : PlayerWorld
 {
@@ -32,22 +31,18 @@ public class ShopTests : PlayerWorld
 		Run(() => !Billing.IsBusy);
 	}
 
-	static List<ApiData.PaymentListDiamond> OpenShop()
+	/// <summary>The diamond shop, once its list of rows is built.</summary>
+	static PopupDiamondBuy OpenShop()
 	{
-		int list = UserDataManager.instance.RequestListBuyDiamond();
-		Run(() => !UserDataManager.instance.IsBusy);
-		Assert.True(HTTP.PacketSuccession(list));
-		var products = UserDataManager.instance.Proxy.ListPaymentDiamond;
-		BillingStart();
-		Billing.getProductList(products.Select(p => p.product_id).ToList());
-		Run(() => !Billing.IsBusy);
-		Assert.True(Billing.m_ProductResult.getIsSuccess());
-		return products;
+		var shop = (PopupDiamondBuy)UIManager.ShowPopup("PopupDiamondBuy", new Dictionary<string, object>());
+		Run(() => Part<Transform>(shop, "m_ScrollViewContent").childCount > 0);
+		return shop;
 	}
 
-	static void Purchase(string productId, bool pay)
+	/// <summary>A purchase in the store alone, as when the game stops before it sends the receipt.</summary>
+	static void Purchase(string productId)
 	{
-		if (pay) TecoBillingManager.PayNextPurchase();
+		TecoBillingManager.PayNextPurchase();
 		Billing.itemPurchase(productId);
 		Run(() => !Billing.IsBusy);
 	}
@@ -61,14 +56,12 @@ public class ShopTests : PlayerWorld
 	public void APaidPurchaseIsVerifiedAddsItsDiamondsAndIsListedInTheHistory()
 	{
 		int before = Info.diamond + Info.free_diamond;
-		Purchase(OpenShop()[1].product_id, true);
-		Assert.True(Wait(SendReceipt()).isSucceeded);
-		Wait(UserDataManager.instance.FetchUserInfo());
-		Billing.itemConsume(Billing.m_PurchaseResult);
-		Run(() => !Billing.IsBusy);
+		PopupDiamondBuy shop = OpenShop();
+		TecoBillingManager.PayNextPurchase();
+		shop.OnBuy("1");
+		Run(() => Find<PopupDiamondResult>() != null);
 		Assert.True(Billing.m_ConsumeResult.getIsSuccess());
-		var result = UIManager.ShowPopup("PopupDiamondResult", new Dictionary<string, object> { ["Before"] = before, ["After"] = Info.diamond + Info.free_diamond });
-		Assert.Equal((before + 6).ToString(), Part<Text>(result, "m_AfterDiamond").text);
+		Assert.Equal((before + 6).ToString(), Part<Text>(Find<PopupDiamondResult>(), "m_AfterDiamond").text);
 		Assert.Equal(6, m_User.Diamond);
 
 		UIManager.ViewHistory(TYPE_HISTORY.PAYMENT);
@@ -80,15 +73,17 @@ public class ShopTests : PlayerWorld
 	public void WithoutAPaymentTheStoreSignedNothingIsCredited()
 	{
 		// Unpaid: not the cancel code (-1005), so ExecBuy shows "エラー:<code>"; nothing is kept.
-		string productId = OpenShop()[0].product_id;
-		Purchase(productId, false);
-		Assert.Equal(TecoBillingManager.NOT_PAID, Billing.m_PurchaseResult.getCode());
+		OpenShop().OnBuy("0");
+		Assert.Equal("エラー:" + TecoBillingManager.NOT_PAID, CommonTitle());
+		Find<PopupCommon>().OnOK();
+		Run(() => Find<PopupCommon>() == null);
 		Assert.Null(Billing.m_PurchaseResult.getReceipt());
 		BillingStart();
 		Assert.False(Billing.m_InitResult.getUnReflectionFlag());
 
 		// A paid receipt changed after the store signed it is refused.
-		Purchase(productId, true);
+		string productId = UserDataManager.instance.Proxy.ListPaymentDiamond[0].product_id;
+		Purchase(productId);
 		UserDataManager.instance.RequestExecBuy(Billing.m_PurchaseResult.getReceipt().Replace(productId, "diamond_050"), Billing.m_PurchaseResult.getSignature());
 		Assert.Equal("通信エラー:50501", CommonTitle());
 		Assert.Equal(0, m_User.Diamond);
@@ -97,26 +92,20 @@ public class ShopTests : PlayerWorld
 	[Fact]
 	public void APurchaseLeftUnconsumedIsCreditedOnceByTheShopsRecovery()
 	{
-		// Paid, but the game stopped before sending the receipt: the shop's next start credits it.
-		Purchase(OpenShop()[1].product_id, true);
-		BillingStart();
-		Assert.True(Billing.m_InitResult.getUnReflectionFlag());
-		var shop = (PopupDiamondBuy)UIManager.ShowPopup("PopupDiamondBuy", new Dictionary<string, object>());
-		shop.confirmNotReceivedDiamond();
+		// Paid, but the game stopped before sending the receipt: the shop's next opening credits it.
+		Purchase("diamond_006");
+		UIManager.ShowPopup("PopupDiamondBuy", new Dictionary<string, object>());
 		Assert.Equal("ダイヤ受け取り", CommonTitle());
 		Find<PopupCommon>().OnOK();
 		Run(() => Find<PopupBuyComplete>() != null);
 		Assert.Equal(6, Info.diamond);
-		Find<PopupBuyComplete>().OnOK();
 
-		// Credited, but the game stopped before the consume: sent again it is refused as settled, and
-		// the device drops it.
-		Purchase("diamond_001", true);
+		// Credited, but the game stopped before the consume: the shop's list, rebuilt after the
+		// recovery, finds it; sent again it is refused as settled, and the device drops it.
+		Purchase("diamond_001");
 		Wait(SendReceipt());
-		BillingStart();
-		Run(() => UIManager.CountPopup() == 1);
-		shop.confirmNotReceivedDiamond();
-		CommonTitle();
+		Find<PopupBuyComplete>().OnOK();
+		Run(() => CommonTitle() == "ダイヤ受け取り");
 		Find<PopupCommon>().OnOK();
 		Run(() => CommonTitle() == "通信エラー:50502");
 		Find<PopupCommon>().Hide();
@@ -134,8 +123,8 @@ public class ShopTests : PlayerWorld
 		Engine.RunFrames(90);
 		ApiData.PaymentListCoin offer = UserDataManager.instance.Proxy.ListPaymentCoin[0];
 		int diamonds = Info.diamond + Info.free_diamond, coins = Info.coin;
-		var data = new Dictionary<string, object> { ["id"] = offer.id.ToString(), ["price"] = offer.coin, ["num_get"] = offer.obj_value };
-		var confirm = (PopupCoinExchangeConfirm)UIManager.ShowPopup("PopupCoinExchangeConfirm", data);
+		exchange.CheckDiamond("0");
+		var confirm = Find<PopupCoinExchangeConfirm>();
 		confirm.OnYES();
 		Run(() => !string.IsNullOrEmpty(Part<Text>(confirm.m_Result, "m_AfterCoin").text));
 		Assert.Equal(coins + offer.obj_value, m_User.Coin);

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -14,18 +12,13 @@ using Xunit;
 /// </summary>
 public class StartTests : PlayerWorld
 {
-	// The scene table as the start program registers it (build order, root class).
-	static readonly string[] SceneTable = ("Splash:SplashHandler Start:StartScreen Main:Main PuzzleGame:PuzzleManager Result:ResultHandler"
-		+ " Gacha:Gacha GachaEffect:GachaEffect GachaResult:GachaResultHandler PresentBoxList:PresentBoxListScene MissionList:MissionListScene"
-		+ " Event:EventScreen Ranking:RankingScene PartySelect:PartySelectScreen Friend:Friend Training:Training").Split(' ');
-
 	readonly List<string> m_Requests = new List<string>();
 
 	public StartTests()
 	{
 		m_Server.Log += line => { lock (m_Requests) m_Requests.Add(line); };
 		Application.SetDataRoot(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
-		foreach (string scene in SceneTable) SceneManager.RegisterSceneRoot(scene.Split(':')[0], typeof(EntryPoint).Assembly.GetType(scene.Split(':')[1]));
+		Program.RegisterScenes();
 		Restart();
 	}
 
@@ -41,12 +34,10 @@ public class StartTests : PlayerWorld
 	[Fact]
 	public void ANewDeviceAgreesMakesItsAccountThroughTheTutorialAndReachesHome()
 	{
-		// The play button is a child of the real scene; the stand-in scene lacks it. OnPlayButton's
-		// title voice needs the engine's built-in sounds (none here), so the test starts at its
-		// GameStart.
+		// The title is up, then the player taps play and agrees.
 		StartScreen start = Find<StartScreen>();
-		new GameObject("Btn_Play").AddComponent<EffectButton>().transform.SetParent(start.transform, false);
-		typeof(StartScreen).GetMethod("GameStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(start, null);
+		Engine.RunFrames(2);
+		start.OnPlayButton();
 		Find<PopupAgreement>().OnAgree();
 
 		// FetchAndStart → TutorialRoutine: version, bundles, master data, then the tutorial's first draw.
@@ -56,8 +47,8 @@ public class StartTests : PlayerWorld
 		TutorialHandler tutorial = UserDataManager.instance.TutorialSystem;
 
 		// The handlers of the next screens, in order: GachaEffect's tutorial login and tap,
-		// GachaResult's "proceed", the puzzle's end and the result's return, Main's tutorial and
-		// its help pages.
+		// GachaResult's "proceed", the puzzle's end and the result's return; Main's own start
+		// chain runs the tutorial, whose help pages the player pages through.
 		UserDataManager.instance.LoginUser();
 		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
 		GameServer.UserState user = Assert.Single(m_Server.Users);
@@ -70,7 +61,6 @@ public class StartTests : PlayerWorld
 		Run(() => In(Scenes.RESULT) && user.TutorialStep == (int)TutorialHandler.TUTORIAL_STEP.MAIN);
 		SceneDirector.instance.NextScene(Scenes.MAIN);
 		Run(() => In(Scenes.MAIN));
-		tutorial.Execute();
 		PopupTutorial pages = Find<PopupTutorial>();
 		for (int i = 1; i < 7; i++) pages.OnClick_Next();
 		pages.OnClick_OK();
@@ -81,7 +71,8 @@ public class StartTests : PlayerWorld
 		Assert.Equal(user.CryptedUserId, CryptographicProtection.GetCryptId());
 		string[] calls = m_Requests.Where(r => r.StartsWith("/game/")).Select(r => r.Substring(r.IndexOf('[')).Split(' ')[0]).ToArray();
 		Assert.Equal(new[] { "[version_check]", "[gasha_first]", "[user_init]", "[user_info]", "[user_info]", "[character_list,character_set]",
-			"[puzzle_start]", "[user_tutorial]", "[user_tutorial]" }, calls);
+			"[puzzle_start]", "[user_tutorial]", "[user_news,login_bonus,mission_reward,mission_info,present_list]",
+			"[battle_info,event_info_v2,user_message,advent_info_list]", "[user_tutorial]" }, calls);
 	}
 
 	static RESPONSE_STATE State(string reply) { return new ResponseHandler(new HTTPPacket { response = reply }).Validate(); }
@@ -119,7 +110,7 @@ public class StartTests : PlayerWorld
 		Run(() => UIManager.CountPopup() == 0);
 		Find<StartScreen>().OnPlayButton();
 		PopupCommon popup = Find<PopupCommon>();
-		Assert.Equal("メンテナンス中です", popup.transform.Find("m_TitleLable").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("メンテナンス中です", Part<UnityEngine.UI.Text>(popup, "m_TitleLable").text);
 	}
 
 	[Fact]
