@@ -119,7 +119,7 @@ namespace UnityEngine
             if (found != null || !scenePart || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)
                 || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return found;
             found = AddComponentRaw(type);
-            if (type.Assembly != typeof(Object).Assembly) Assets.Prepare(found, 2);
+            if (type.Assembly != typeof(Object).Assembly) Assets.Prepare(found, Assets.Depth);
             if (activeState) found.Activate();
             return found;
         }

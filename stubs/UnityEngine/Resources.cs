@@ -5,7 +5,7 @@
 // the game's component class called Name (if there is one), or the class that the stand-in's own
 // Resources.RegisterPrefabRoot names for Name. Its [SerializeField] and public fields holding a
 // GameObject or a Component get a blank GameObject named after the field (with that component),
-// each under its own blank parent "<field>Root", two levels deep; null arrays become empty arrays
+// each under its own blank parent "<field>Root", three levels deep; null arrays become empty arrays
 // and null lists new lists. Scene roots are prepared the same way. Sprites, textures, clips,
 // materials... are blank placeholders; a TextAsset from Resources is null. LoadAll gives a
 // placeholder for each file in that folder of the folder set with the stand-in's own
@@ -61,6 +61,7 @@ namespace UnityEngine
     // Builds placeholders and prefab (or scene) stand-ins.
     internal static partial class Assets
     {
+        internal const int Depth = 3;
         static Dictionary<string, Type> gameTypes;
         static int assemblyCount;
 
@@ -102,7 +103,7 @@ namespace UnityEngine
             var go = GameObject.CreateAsset(name);
             go.scenePart = true;
             if (rootClass != null) go.AddComponentRaw(rootClass);
-            foreach (var c in go.components.ToArray()) Prepare(c, 2);
+            foreach (var c in go.components.ToArray()) Prepare(c, Depth);
             return go;
         }
 

@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>
 /// Job 9 (events) against the game server stand-in, whose one bingo event gathers points through
 /// Server.AddEventPoint. The event screen runs its start (event info, points and next reward, my
-/// rank and bingo info) and stops where its rank panel needs the scene's parts; the bingo reward
-/// popup sends its request and stops at its tabs. The ranking popup stops before its request and
-/// the sheet change buttons are set up past that stop, so the tests send those as they would.
+/// rank and bingo info) and stops where it sets up its sheet change buttons (a serialized array that
+/// the scene fills); the bingo reward popup sends its request and stops at its tabs. The ranking
+/// popup and the sheet change buttons come past that stop, so the tests send those as they would.
 /// </summary>
 public class EventTests : PlayerWorld
 {

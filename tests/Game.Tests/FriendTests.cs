@@ -30,11 +30,11 @@ public class FriendTests : PlayerWorld
 		return user;
 	}
 
-	/// <summary>Opens the friend scene and waits for its friend fetch (the search button turns on).</summary>
+	/// <summary>Opens the friend scene and waits for its start: the friend fetch and the list's first page.</summary>
 	Friend OpenFriend()
 	{
 		SceneDirector.instance.NextScene(Scenes.FRIEND);
-		Run(() => Find<Friend>() != null && Find<Friend>().transform.Find("m_BtnFriendSearch").GetComponent<Image>().enabled && !m_Data.IsBusy);
+		Run(() => Started(Find<Friend>()) && !m_Data.IsBusy);
 		return Find<Friend>();
 	}
 

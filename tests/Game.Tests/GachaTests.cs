@@ -24,7 +24,12 @@ public class GachaTests : PlayerWorld
 		NewDevice(("Gacha", typeof(Gacha)), ("GachaEffect", typeof(GachaEffect)), ("GachaResult", typeof(GachaResultHandler)));
 		m_User = NewPlayer();
 		SceneDirector.instance.NextScene(Scenes.GACHA);
-		Run(() => Gacha.instance != null);
+		// Its start builds the list, then shows the first visit's two help pages, which the player
+		// pages through and closes.
+		Run(() => Find<PopupTutorial>() != null);
+		Find<PopupTutorial>().OnClick_Next();
+		Find<PopupTutorial>().OnClick_OK();
+		Run(() => UIManager.CountPopup() == 0);
 	}
 
 	public override void Dispose()

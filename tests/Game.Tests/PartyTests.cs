@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 3 (party) and 4 (characters) against the game server stand-in. The party screen's lists and
-/// the item popups' parts come from prefabs the stand-in leaves blank, so the tests make the calls
-/// of their handlers in order: SortModule, PartyEditModule and PartyBox's save for the party;
+/// Jobs 3 (party) and 4 (characters) against the game server stand-in. The party screen's lists stop
+/// where their rows need the row template's own class, so the tests make the calls of their
+/// handlers in order: SortModule, PartyEditModule and PartyBox's save for the party;
 /// the item list, the use request and the character refetch for the power-up.
 /// </summary>
 public class PartyTests : PlayerWorld

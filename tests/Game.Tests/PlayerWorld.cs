@@ -105,6 +105,13 @@ public abstract class PlayerWorld : IDisposable
 		Assert.True(HTTP.PacketSuccession(packetNumber));
 	}
 
+	/// <summary>Whether the scene is there and its start is over (a scene's start sends its own requests;
+	/// one sent meanwhile would race them for the managers' busy flags).</summary>
+	protected static bool Started(SceneBase scene)
+	{
+		return scene != null && (SceneBase.SCENE_STATE)typeof(SceneBase).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene) == SceneBase.SCENE_STATE.READY;
+	}
+
 	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	/// <summary>The part a popup holds in the field of that name (the prefab stand-in's child).</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,8 +8,8 @@ using Offer = SocialOptionDialogHandler.OfferType;
 
 /// <summary>
 /// Job 12 (training) against the game server stand-in, with accounts made by the title's calls, each
-/// on its own device id. The lists stop where their rows need the scene's row prefabs, so the tests
-/// make the rows' button calls on the offer popup's list handler.
+/// on its own device id. The offer popup's lists stop at their contents (a serialized array that its
+/// prefab fills), so the tests make the rows' button calls on the popup's list handler.
 /// </summary>
 public class TrainingTests : PlayerWorld
 {
@@ -54,13 +53,6 @@ public class TrainingTests : PlayerWorld
 		if (tab != TRAINING_OFFER_LIST.FRIEND_LIST) popup.SwitchList((int)tab);
 		Settle();
 		return popup;
-	}
-
-	/// <summary>Whether the scene is there and its start is over (the training scene's start fetches its
-	/// list a moment after it appears; a request sent meanwhile would race it for UserDataManager.IsBusy).</summary>
-	static bool Started(SceneBase scene)
-	{
-		return scene != null && (SceneBase.SCENE_STATE)typeof(SceneBase).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene) == SceneBase.SCENE_STATE.READY;
 	}
 
 	void Close(PopupTrainingOfferList popup) { popup.Hide(); Run(() => UIManager.CountPopup() == 0); }
