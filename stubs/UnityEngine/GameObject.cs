@@ -5,8 +5,8 @@
 // Scene and prefab stand-ins (their roots, the placeholders made under them and clones of those)
 // are "scene parts": there GetComponent of a concrete component that finds none adds a blank one,
 // kept from then on, as the real scene would hold it (a game class prepared like a prefab root).
-// GameObject.Find of a plain name that finds nothing gives a blank child of the current scene's
-// root; a path gives null.
+// GameObject.Find of a plain name that finds nothing gives a blank part of the current scene's
+// root, made as Transform.Find makes one; a path gives null.
 using System;
 using System.Collections.Generic;
 using System.Linq;
