@@ -71,10 +71,9 @@ public class HomeTests : PlayerWorld
 	public void ForcedNewsOpensItsInfoPageInTheWebView()
 	{
 		PopupWebview popup = Home();
-		List<ApiData.News> forced = UserDataManager.instance.GetUnreadNewsSortByPriority(NewsType.FORCE);
-		Assert.Equal(1, forced.Count);
+		ApiData.News forced = Assert.Single(UserDataManager.instance.GetUnreadNewsSortByPriority(NewsType.FORCE));
 		WebViewObject web = popup.GetComponentInChildren<WebViewObject>();
-		Assert.Equal(GlobalSettings.InfoPage(forced[0].id.ToString(), m_User.CryptedUserId), web.Url);
+		Assert.Equal(GlobalSettings.InfoPage(forced.id.ToString(), m_User.CryptedUserId), web.Url);
 		Assert.True(web.Visible);
 	}
 
