@@ -31,7 +31,7 @@ public class APIParamBuilder
 		{
 			Debug.LogError( e.ToString() );
 			// Errors are only logged, and the call falls back to the generic RequestPack.
-			return MakeClassObject<T, RequestParam>( "RequestPack" );
+			return Utility.StringToInstance<T>( "RequestPack" );
 		}
 	}
 	
@@ -52,7 +52,7 @@ public class APIParamBuilder
 		{
 			Debug.LogError( e.ToString() );
 			// Same fallback for replies: a plain ResponseUnpack that only stores the parsed JSON.
-			return MakeClassObject<T, ResponseParam>( "ResponseUnpack" );
+			return Utility.StringToInstance<T>( "ResponseUnpack" );
 		}
 	}
 
