@@ -16,6 +16,7 @@ public abstract class AvatarView : MonoBehaviour {
     protected string m_currentAnimation;
 
     private List<string> m_CheckedMotions;
+    private float m_ResumeTimeScale = 1.8f;
 
     public Color UseColor {
         get {
@@ -141,12 +142,15 @@ public abstract class AvatarView : MonoBehaviour {
     }
 
     public void Pause() {
+        if (m_SkeletonGraphic.timeScale != 0) {
+            m_ResumeTimeScale = m_SkeletonGraphic.timeScale;
+        }
         m_SkeletonGraphic.timeScale = 0;
         OnPause();
     }
 
     public void Resume() {
-        m_SkeletonGraphic.timeScale = 1.0f;
+        m_SkeletonGraphic.timeScale = m_ResumeTimeScale;
         OnResume();
     }
 
