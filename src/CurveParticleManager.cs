@@ -76,8 +76,8 @@ public class CurveInfo
 
         // y = sin(t*Pi)でふわっと上に移動
         float radian = Mathf.Sin(t * Mathf.PI);
-        // With Dy equal to 0 this is 0/0, which gives NaN and makes the y position invalid.
-        float sign = m_Dy / Mathf.Abs(m_Dy);
+        // With Dy equal to 0, Mathf.Sign returns 1, so the y position stays valid.
+        float sign = Mathf.Sign(m_Dy);
 
         Vector3 position = m_Origin;
         position.x += t * m_Dx;
