@@ -155,6 +155,11 @@ public class EffectButton : MonoBehaviour, IPointerDownHandler
 
         if (isActive)
         {
+            // Stops a running disappear animation; a pending click keeps its timer.
+            if (IsDisappearWhenInactive && !isBtnActive)
+            {
+                effectTimer = null;
+            }
             image.sprite = activeSprite;
             image.transform.localScale = new Vector3(defScale.x, defScale.y, defScale.z);
         }
@@ -223,7 +228,7 @@ public class EffectButton : MonoBehaviour, IPointerDownHandler
     {
         isDown = false;
 
-        if (IsDisappearWhenInactive)
+        if (IsDisappearWhenInactive && !isBtnActive)
         {
             ButtonDisappear();
         }
