@@ -195,9 +195,9 @@ public class EndlessList : MonoBehaviour, IEndDragHandler, IEventSystemHandler, 
 
 		if (Mathf.Abs (nowInertia) > 0.0001f) {
 			float abs = Mathf.Abs (nowInertia);
-			// Resistance is subtracted each frame regardless of frame time; a value near zero can
-			// flip sign and oscillate before settling.
-			abs -= Resistance;
+			// Resistance is subtracted each frame regardless of frame time; the magnitude stops
+			// at zero rather than flipping sign.
+			abs = Mathf.Max (0f, abs - Resistance);
 			nowInertia = abs * GetSign (nowInertia);
 			updateDis = nowInertia * Time.deltaTime;
 		}
