@@ -119,7 +119,7 @@ public class ExpGageManager : MonoBehaviour
 							// ゲージを伸ばす量
 							increase = ( m_gageExpEnd - m_gageExpStart ) / m_FrameAnime;
 							// Going from 0.25 to 0.75 over 20 frames adds 0.025 per frame.
-							gageEnd = m_gageExpEnd;
+							gageEnd = Mathf.Min( m_gageExpEnd, 1.0f );
 						}
 
 						// ゲージ伸ばす

@@ -107,6 +107,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Min(float a, float b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Sin(float f) => (float)Math.Sin(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);

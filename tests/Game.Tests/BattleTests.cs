@@ -84,7 +84,7 @@ public class BattleTests : PlayerWorld
 	}
 
 	[Fact]
-	public void GaugeWithoutGainStandsStillAndIsFullAtTheTopLevel()
+	public void GaugeWithoutGainStandsStillAndIsFullAtTheTopOrACappedLevel()
 	{
 		var gauge = Gauge();
 		// No gain: the bar stands at 30 of the player's level-2 span 50..120 and nothing plays.
@@ -98,6 +98,12 @@ public class BattleTests : PlayerWorld
 		Run(() => !gauge.IsRunning);
 		Assert.Equal(1f, gauge.GetComponentInChildren<Image>().fillAmount, 3);
 		Assert.Equal(15, gauge.GetComponentInChildren<NumberManager>().Value);
+
+		// Experience past the level's span with no level up (a capped level): the bar fills and stops.
+		gauge.SetData(TypeExp.USER, 2, 2, 85, 130, false);
+		Run(() => !gauge.IsRunning);
+		Assert.Equal(1f, gauge.GetComponentInChildren<Image>().fillAmount, 3);
+		Assert.Equal(2, gauge.GetComponentInChildren<NumberManager>().Value);
 	}
 
 	[Fact]
