@@ -202,7 +202,7 @@ public class Friend : SceneBase
     /// <summary>
     /// Appends one page of up to limit entries at offset. In follower-only mode only followers are
     /// requested; otherwise followers and friends together. On a failed request nothing is appended
-    /// and onServerCallback is never called.
+    /// and onServerCallback is still called.
     /// </summary>
     private IEnumerator GetDataFromServer(int offset, int limit, NoParameterDel onServerCallback = null)
     {
@@ -242,6 +242,10 @@ public class Friend : SceneBase
             if (!HTTP.PacketSuccession(packetNumber))
             {
                 Debug.LogError(string.Format("Follower And Friend  List -> Get error ......"));
+                if (onServerCallback != null)
+                {
+                    onServerCallback();
+                }
                 yield break;
             }
             var serverData = UserDataManager.instance.Proxy.FollowerAndFriendList;
@@ -293,7 +297,7 @@ public class Friend : SceneBase
         }
 
         // Known friends open the detail view. After it closes, the friend list is refetched and
-        // the entry is removed, since details may end the friendship. Anyone else gets a
+        // the entry is removed if the friendship ended there. Anyone else gets a
         // follow-request confirmation that rebuilds the whole list on confirm.
         if (IsFriend(searchedData))
         {
@@ -301,7 +305,10 @@ public class Friend : SceneBase
             {
                 StartCoroutine(FetchFollowingFriend(() =>
                 {
-                    friendEndlessList.Remove(searchedData.crypted_user_id);
+                    if (!IsFriend(searchedData))
+                    {
+                        friendEndlessList.Remove(searchedData.crypted_user_id);
+                    }
 
                     var isNoFriend = friendEndlessList.DataCount == 0;
                     nonFriendText.SetActive(isNoFriend);
