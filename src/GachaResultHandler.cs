@@ -714,8 +714,7 @@ public class GachaResultHandler : SceneBase {
 				if (m_Wait > WAIT_EFFECT_EKUBO) {
 					m_Wait = 0;
 					for (int cnt = 0; cnt < m_EffectManager.Length; cnt++) {
-						// Entries already at 2 get setButtonDetail again, adding a second listener
-						// to their button.
+						// Entries already at 2 keep the detail listener they were given before.
 						if (m_EffectManager [cnt] == 1) {
 							//win lose effect end.
 							m_ProcCnt++;
@@ -765,7 +764,9 @@ public class GachaResultHandler : SceneBase {
 						}
 
 						//リスナー設定.
-						setButtonDetail (cnt);
+						if (m_EffectManager [cnt] == 1) {
+							setButtonDetail (cnt);
+						}
 						//effect end
 						m_EffectManager [cnt] = 2;
 					}
