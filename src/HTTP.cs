@@ -373,7 +373,7 @@ public class HTTP : StaticMonoBehaviour<HTTP>
 			// 失敗した場合
 			case RESPONSE_STATE.FAIL_AND_RETRYABLE:
 			case RESPONSE_STATE.FAIL_AND_RETRY_PROHIBITED:
-				packet.error = GetErrorMessage( www.text );
+				packet.error = GetErrorMessage( www.text ) ?? "予期せぬエラーが発生しました";
 				PromptRetry( packet, state );
 				break;
 
