@@ -49,7 +49,7 @@ public class HorEndlessList : EndlessList
         {
             float d = Mathf.Abs(nowInertia);
             // Inertia falls by a fixed Resistance each frame, not scaled by frame time.
-            d -= Resistance;
+            d = Mathf.Max(0f, d - Resistance);
 
             nowInertia = d * GetSign(nowInertia);
             moveDis = nowInertia * Time.deltaTime;
