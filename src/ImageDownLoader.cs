@@ -148,7 +148,7 @@ public class ImageDownLoader : MonoBehaviour {
 		Texture2D	tex = ImageLocalCache.LoadImage( data.FilePath );
 		if( tex == null ) {
 			HTTPPacket packet = HTTP.Request("https://dl.puzzle-assets.example/asset/"+data.FilePath, HTTP_PACKET_RESOURCE.BINARY);
-			if( packet.isSucceeded == false ) {
+			while( packet.isSucceeded == false && packet.isError == false ) {
 				//  まだ完了していなかったので0.5秒待つ
 				yield return new WaitForSeconds (0.5f);
 			}
