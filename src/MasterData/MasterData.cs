@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using MasterData;
@@ -462,10 +463,9 @@ namespace MasterData {
       if (type == TYPE_DOUBLE) { return "double"; }
       if (type == TYPE_DATETIME) { return "DateTime"; }
       if (type == TYPE_STRING) { return "string"; }
-      // These two mappings return names that do not match their types; anything that depends on
-      // these names should be checked before relying on them.
-      if (type == TYPE_ILIST) { return "DateTime"; }
-      if (type == TYPE_IDICTIONARY) { return "string"; }
+      // These two mappings return the names of the collection interfaces.
+      if (type == TYPE_ILIST) { return "IList"; }
+      if (type == TYPE_IDICTIONARY) { return "IDictionary"; }
       return null;
     }
 
@@ -597,9 +597,8 @@ namespace MasterData {
           outputObject = inputObject;
         } else {
           float floatValue;
-          // No culture is passed, so the device's current culture decides the decimal separator.
-          // For example, under a comma-decimal culture "1.5" does not parse as expected.
-          if (Single.TryParse(inputObject.ToString(), out floatValue)) {
+          // The invariant culture is used, so "." is the decimal separator on every device.
+          if (Single.TryParse(Convert.ToString(inputObject, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue)) {
             outputObject = floatValue;
           } else {
             return false;
@@ -610,7 +609,7 @@ namespace MasterData {
           outputObject = inputObject;
         } else {
           double doubleValue;
-          if (Double.TryParse(inputObject.ToString(), out doubleValue)) {
+          if (Double.TryParse(Convert.ToString(inputObject, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleValue)) {
             outputObject = doubleValue;
           } else {
             return false;
@@ -765,8 +764,11 @@ namespace MasterData {
 
     public static long ConvertToUnixTime(DateTime datetime) {
       DateTime sTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-      // A Local or Unspecified datetime is subtracted as is, with no conversion to UTC, so it is
-      // off by the local UTC offset. The fractional seconds are truncated.
+      // A Local datetime is converted to UTC first; an Unspecified one is subtracted as is. The
+      // fractional seconds are truncated.
+      if (datetime.Kind == DateTimeKind.Local) {
+        datetime = datetime.ToUniversalTime();
+      }
       return (long)(datetime - sTime).TotalSeconds;
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -49,6 +50,20 @@ public class DataLayerTests
 		Assert.Equal(5, value);
 		Assert.True(MasterData.Utility.TryParse("2.5", typeof(float), out value));
 		Assert.Equal(2.5f, value);
+		// On a comma-decimal device the data's dot still parses, from text and from a JSON number.
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.True(MasterData.Utility.TryParse("2.5", typeof(float), out value));
+			Assert.Equal(2.5f, value);
+			Assert.True(MasterData.Utility.TryParse(2.5, typeof(float), out value));
+			Assert.Equal(2.5f, value);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.False(MasterData.Utility.TryParse("x", typeof(int), out value));
 		Assert.Equal("GashaDoVer2ResponseParam", MasterData.Utility.ToPascalCase("gasha_do_ver2_response_param"));
 		Assert.Equal(typeof(ApiData.UserInfo), MasterData.Utility.StringToType("ApiData.UserInfo"));
