@@ -76,19 +76,22 @@ public class MasterTableUtil {
     public static object ParseFromObject(object sourceObject, Type destinationType) {
         var genericArgs = destinationType.GetGenericArguments();
 
+        if (sourceObject is string && destinationType == typeof(string)) {
+            return sourceObject;
+        }
+
         var destinationObj = Activator.CreateInstance(destinationType);
         string sourceString;
         IList sourceList;
         IDictionary sourceDict;
         if ((sourceString = sourceObject as string) != null) {
-            // Assigning to this local only changes the local, so a string source returns the
-            // freshly constructed destinationObj and not sourceString.
+            // A string source replaces the freshly constructed destinationObj with sourceString.
             string destinationStr = destinationObj.ToString();
             if (destinationStr == null) {
                 Debug.LogError("string???");
             } else {
 
-                destinationStr = sourceString;
+                destinationObj = sourceString;
             }
         } else if ((sourceList = sourceObject as IList) != null) {
             var destinationList = destinationObj as IList;
@@ -122,6 +125,11 @@ public class MasterTableUtil {
                     Type contentType;
                     if (property == null)
                     {
+                        if (destinationDict == null)
+                        {
+                            LogError(ERROR.PROPERTY_NOT_FOUND, destinationType, null, (string)sourceKey);
+                            continue;
+                        }
                         // With no matching property, the element type comes from the destination's
                         // second generic argument. This only makes sense when the destination is a
                         // two-argument generic dictionary.
