@@ -236,12 +236,12 @@ public class OpeningProcess : MonoBehaviour
 
     private void AddFrontChara(AvatarType type, GameObject spawnPoint, int index, int idOverride = 0, bool evolveOverride = false)
     {
-        // The enemy entry is read even for the player avatar, so m_Enemies must hold an entry at
-        // index in that case too.
-        var enemy = m_Enemies[index];
+        // The enemy entry is read even for the player avatar; a null list or null entry leaves
+        // the enemy values at their defaults.
+        var enemy = (m_Enemies != null) ? m_Enemies[index] : null;
 
-        int chara_id = enemy.chara_id;
-        bool evolved = enemy.evolution > 0;
+        int chara_id = (enemy != null) ? enemy.chara_id : 0;
+        bool evolved = (enemy != null) && enemy.evolution > 0;
 
         // An id of 0 means no override, so a front character id of 0 would show the enemy's
         // character.
