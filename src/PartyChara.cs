@@ -206,14 +206,12 @@ public class PartyChara : UIWidget
         ToogleUIByUnset();
         return;        
       }
-      // A support slot whose id has not changed keeps its last bonus and attribute icon, because
-      // the early return skips the refresh.
-      if (m_MasterId == id)
+      // The thumbnail is reloaded only when the id changes; bonus and attribute icon always refresh.
+      if (m_MasterId != id)
       {
-        return;
+        m_MasterId = id;
+        StaticMonoBehaviour<ResourceManager>.instance.SetupCharacterThumbnailById(id, m_SupportCharaIcon);
       }
-      m_MasterId = id;
-      StaticMonoBehaviour<ResourceManager>.instance.SetupCharacterThumbnailById(id, m_SupportCharaIcon);
       ApiData.UserCharacter userChara = StaticMonoBehaviour<UserDataManager>.instance.GetUserCharacterByMasterId(id);
       MasterData.CharacterMaster charaMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(id);
       float bonus = (userChara.level * ((charaMaster.score_bonus * 0.001f)));
