@@ -282,7 +282,7 @@ public class PieceProcess : MonoBehaviour
         // the line's category.
         PieceUtils.MakeSamePieceBomb(line);
 
-        var targetIndex = GetBombAffectedPieces(colorPiece.PositionMap, line.Category, line.PieceType, line.RemoveColor);
+        var targetIndex = GetBombAffectedPieces(colorPiece.PositionMap, line.Category, colorPiece.PieceType, line.PieceType);
 
         line.Category = PIECE_CATEGORY.NORMAL;
         // Clearing the colour bomb's type keeps it out of later same-type searches.

@@ -149,6 +149,22 @@ public class PuzzleBoardTests : IDisposable
 	}
 
 	[Fact]
+	public void ALineBombSwappedWithAColourBombMakesEveryPieceOfItsColourALineBomb()
+	{
+		Open();
+		P.Processor.IsStarted = false;	// no refill meanwhile
+		Piece colour = At(3, 3), line = At(4, 3);	// the line is green, as are 8 more in columns 0, 2, 4 and 6
+		colour.SetPieceType(PIECE_TYPE.COLOR);
+		line.ChangeCategory(PIECE_CATEGORY.VLINE);
+		P.Processor.MatchAndUndo(colour.gameObject, line.gameObject);
+
+		// Every green goes, each now a column bomb: with the colour bomb's own, columns 0, 2, 3, 4 and 6.
+		Assert.True(Engine.RunUntil(() => Total() >= 35, 300));
+		Engine.RunFrames(5);
+		Assert.Equal(9, Destroyed(PIECE_TYPE.GREEN));
+	}
+
+	[Fact]
 	public void AFullGaugeLetsTheSkillClearItsCellsAndFeverTakesInTheNeighbours()
 	{
 		Open();
