@@ -205,14 +205,18 @@ public class PopupBingoReward : UIPopup
 		// id 11; the loop then turns it into a sheet_info index.
 		int index = m_Group [m_ViewGroup] + m_ViewSheet + 1;
 		Debug.Log ("***** set sheet : " + index);
+		bool found = false;
 
 		for ( int pos = 0 ; pos < this.m_EventBingoReward.sheet_info.Count ; pos ++ ){
 			if (index == this.m_EventBingoReward.sheet_info [pos].sheet_id) {
 				Debug.Log ("*** sheet pos :" + pos );
 				index = pos;
+				found = true;
 				break;
 			}
 		}
+
+		if (!found) { this.m_TxtLimit.text = ""; return; }
 
 		// to_date must be in "yyyy-MM-dd HH:mm:ss"; any other format throws here.
 		this.m_TxtLimit.text = "期限 : " + DateTime.ParseExact(this.m_EventBingoReward.sheet_info[index].to_date, "yyyy-MM-dd HH:mm:ss", null).ToString("yyyy/MM/dd HH:mm");
