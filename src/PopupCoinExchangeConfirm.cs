@@ -73,7 +73,7 @@ public class PopupCoinExchangeConfirm : UIPopup
 
         while (UserDataManager.instance.IsBusy){ yield return null; }
 
-        if (!HTTP.PacketSuccession(packetNumber)){ yield return null; }
+        if (!HTTP.PacketSuccession(packetNumber)){ this.m_BtnYes.enabled = true; this.m_BtnNo.enabled = true; yield break; }
 
 		// User info is re-fetched until it succeeds so the after values and the header reflect the
 		// purchase; a forced packet ends here without a result.
