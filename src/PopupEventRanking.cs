@@ -196,8 +196,8 @@ public class PopupEventRanking : UIPopup{
     }
 
     /// <summary>
-    /// Fetches one chunk from offset and appends it to the list; the callback runs only when the
-    /// load completes without an early exit.
+    /// Fetches one chunk from offset and appends it to the list; the callback runs when the load
+    /// completes or the request fails, but not when the popup is already closed.
     /// </summary>
     IEnumerator GetDataFromServer(int offset, int limit, NoParameterDel onServerCallback)
     {
@@ -229,6 +229,10 @@ public class PopupEventRanking : UIPopup{
             }
             if (!HTTP.PacketSuccession(packetNumber))
             {
+                if (onServerCallback != null && !IsAlreadyColse())
+                {
+                    onServerCallback();
+                }
                 yield break;
             }
             // The popup may have been closed while waiting, so nothing is written to a list that
