@@ -279,7 +279,7 @@ public class PopupGetAllPresent : UIPopup
 	private bool IsSameItem(ItemData p1, ApiData.PresentData p2)
 	{
 		if (p1.ItemIcon == ItemIcon.KIND_ITEM) {
-			return p1.obj_id == p2.obj.obj_id;
+			return p2.obj.obj_kind == (int)ItemIcon.KIND_ITEM && p1.obj_id == p2.obj.obj_id;
 		} else {
 			return (int)p1.ItemIcon == p2.obj.obj_kind;
 		}
