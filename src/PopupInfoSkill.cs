@@ -22,6 +22,7 @@ public class PopupInfoSkill : UIPopup
   	base.Init( _Data,_CallBackOnDone );
 
 	m_lblTitle.text = "スキル詳細";
+	if( _Data == null ) return;
 	m_NameSkill.text = (string)_Data["nameSkill"];
 	m_DetailSkill.text = (string)_Data["detailSkill"];
 	m_Need.text = (string)_Data["need"];
