@@ -23,20 +23,21 @@ public class PopupIntimidation : UIPopup
 	public override void Init (Dictionary<string, object> _Data, System.Action<object> _CallBackOnDone)
 	{
 		base.Init (_Data, _CallBackOnDone);
-		// Defaults to false so a close without OnOK tells the caller no intimidation was accepted;
-		// this runs before the null check below.
-		m_Data ["OnIntimidation"] = false;
+		// Defaults to false so a close without OnOK tells the caller no intimidation was accepted.
+		if (m_Data != null) m_Data ["OnIntimidation"] = false;
 
 		if (m_Data != null && m_Data.ContainsKey ("EnemyList")) {
 			m_EnemyList = (ApiData.EnemyList)m_Data ["EnemyList"];
 		} else {
-			// Hide does not return here, so SetupUI still runs and needs m_EnemyList and m_Type.
+			// Hide does not return here, so return after it; SetupUI needs m_EnemyList and m_Type.
 			this.Hide ();
+			return;
 		}
 		if (m_Data != null && m_Data.ContainsKey ("Type")) {
 			m_Type = (IntimidationType)((int)m_Data ["Type"]);
 		} else {
 			this.Hide ();
+			return;
 		}
 		this.SetupUI ();
 	}
