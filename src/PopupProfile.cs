@@ -21,7 +21,7 @@ public class PopupProfile : UIPopup
 		base.Init (_Data, _CallBackOnDone);
 
 		SetupName ();
-		// SetupCode is never called here, so the transfer code label keeps its authored text.
+		SetupCode ();
 		SetupId ();
 		SetupFrontChara ();
 		SetupSupportChara ();
