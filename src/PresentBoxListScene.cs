@@ -76,6 +76,11 @@ public class PresentBoxListScene : SceneBase
         //プレゼント一括受し取り処理
         ReceiveAllPresent((isSuccess, prResult) =>
         {
+            if (prResult == null)
+            {
+                onServerCallback(isSuccess, prResult);
+                return;
+            }
             //サーバから受け取ったIDとpDatasのIDを比較
             foreach (var pData in pDatas)
             {
