@@ -300,10 +300,10 @@ public class ResourceManager : StaticMonoBehaviour<ResourceManager>
 
         if (IsBundleLoaded(assetbundleName))
         {
+            m_LoadingBundles[assetbundleName] = false;
             if (!isDependency)
             {
                 request.progress = 1f;
-                m_LoadingBundles[assetbundleName] = false;
             }
             yield break;
         }
@@ -322,14 +322,24 @@ public class ResourceManager : StaticMonoBehaviour<ResourceManager>
         using (WWW www = WWW.LoadFromCacheOrDownload(loadURL, m_Manifest.GetAssetBundleHash(assetbundleName)))
         {
             yield return www;
-            if (isDependency)
+            if (www.error != null)
+            {
+                Debug.LogError("WWW download had an error:" + www.error);
+                m_LoadingBundles[assetbundleName] = false;
+                request.IsError = true;
+                if (!isDependency)
+                    request.progress = 1f;
                 yield break;
+            }
 
             // A bundle enters m_Bundles only here. The LoadAsset helpers below index m_Bundles
             // directly, so they need the bundle to be loaded first. An unknown name throws
             // KeyNotFoundException, and a known but unloaded bundle is null.
             m_Bundles[assetbundleName] = www.assetBundle;
             m_LoadingBundles[assetbundleName] = false;
+            if (isDependency)
+                yield break;
+
             request.progress = 1f;
         }
     }
