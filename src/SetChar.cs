@@ -791,6 +791,7 @@ public class SetChar : SceneBase
 		if (data["exec"] == "1") {
 
 			bool		onFilter		= false;
+			int			viewMasterId	= (0 <= m_IdViewChar) ? m_ListCharFilter [m_IdViewChar].master_id : 0;
 
 			//セットアップ
 			m_FilterRareTmp			= new Dictionary<string, string>(m_FilterRare);
@@ -866,14 +867,23 @@ public class SetChar : SceneBase
 				}
 			}
 
-			// Destroy takes effect at the end of the frame. The old rows still exist under the
-			// same parent, with the same names, while CreateListChar adds the new ones.
+			// Destroy takes effect at the end of the frame, so the old rows are detached from
+			// the parent before CreateListChar adds the new ones under the same names.
 			foreach (Transform child in m_BaseListChar.transform) {
 				Destroy (child.gameObject);
 			}
+			m_BaseListChar.transform.DetachChildren ();
 
 			//全キャラ一覧表示作成
+			m_IdSetChar		= -0x01;
 			CreateListChar ();
+			m_IdViewChar	= m_ListCharFilter.FindIndex (x => x.master_id == viewMasterId);
+			if (m_IdViewChar < 0) {
+				m_ObjBtnInfoSkill.SetActive (false);
+				m_BtnChangeCharEvo.SetActive (false);
+				m_BtnVoice.SetActive (false);
+				m_ContentSetChar.transform.Find ("btn_change").GetComponent<EffectButton> ().enabled	= false;
+			}
 
 		} else {
 			//スキップしたら値を戻す
