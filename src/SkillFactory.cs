@@ -81,6 +81,10 @@ public class SkillFactory
             object instance_type1 = System.Enum.Parse(types[type].GetType(), "NONE");
             Type enumType = instance_type1.GetType();
             object instance_type2 = Enum.Parse(enumType, category.ToString());
+            if (!Enum.IsDefined(enumType, instance_type2))
+            {
+                throw new ArgumentOutOfRangeException("category", category, enumType.Name);
+            }
             // The category enum name, lowercased and turned to PascalCase, must match a class name
             // for StringToInstance.
             return MasterData.Utility.ToPascalCase(instance_type2.ToString().ToLower());
