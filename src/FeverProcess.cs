@@ -89,7 +89,7 @@ public class FeverProcess : MonoBehaviour
             SkillAvailableAnimation(true);
 
 			// CurrentPlayer 0 uses the front character's voice parameters. 2 uses the top member,
-			// and any other value uses the bottom member.
+			// and so does 1 when there is no bottom member; any other value uses the bottom member.
 			if (AvatarManager.instance.CurrentPlayer == 0) {
 				GlobalVFXParam param = UserDataManager.instance.Proxy.FrontVFXParam;
 				param.Spot = VOICE_SPOT.SKILL_MAX;
@@ -97,7 +97,7 @@ public class FeverProcess : MonoBehaviour
 			} else {			
 				GlobalVFXParam param = new GlobalVFXParam();
 				int charaId = 0;
-				if (AvatarManager.instance.CurrentPlayer == 2) {
+				if (AvatarManager.instance.CurrentPlayer == 2 || UserDataManager.instance.Proxy.PuzzleCharacter.bottom == null) {
 					charaId = UserDataManager.instance.Proxy.PuzzleCharacter.top.id;
 				} else {
 					charaId = UserDataManager.instance.Proxy.PuzzleCharacter.bottom.id;

@@ -247,6 +247,7 @@ public class SkillProcess : MonoBehaviour
             int skillLevel = 1;
             // Slot index is cast to AvatarPosition, so list order must match that enum's ordering.
             AvatarPosition pos = (AvatarPosition)i;
+            if (pos == AvatarPosition.BOTTOM && m_UsrDtMng.Proxy.PuzzleCharacter.bottom == null) pos = AvatarPosition.TOP;
             switch (pos)
             {
                 case AvatarPosition.TOP:
@@ -375,8 +376,8 @@ public class SkillProcess : MonoBehaviour
         });
 
 
-        // Player 0 uses the front VFX param; 2 maps to top and any other index to bottom, with no
-        // voice if the master lookup fails.
+        // Player 0 uses the front VFX param; 2, or 1 without a bottom member, maps to top and any
+        // other index to bottom, with no voice if the master lookup fails.
         if (AvatarManager.instance.CurrentPlayer == 0)
         {
             GlobalVFXParam vfxParam = StaticMonoBehaviour<UserDataManager>.instance.Proxy.FrontVFXParam;
@@ -388,7 +389,7 @@ public class SkillProcess : MonoBehaviour
             GlobalVFXParam vfxParam = new GlobalVFXParam();
 
             int enemyCharaId = 0;
-            if (AvatarManager.instance.CurrentPlayer == 2)
+            if (AvatarManager.instance.CurrentPlayer == 2 || StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleCharacter.bottom == null)
             {
                 enemyCharaId = StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleCharacter.top.id;
             }
