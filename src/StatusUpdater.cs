@@ -56,7 +56,7 @@ public class StatusUpdater : MonoBehaviour
 			}
 
 			// Redraws only when lives go up; decreases wait for the next UpdateStatus.
-			if(m_drawHeart < headerMenu.GetHeart()){
+			if(headerMenu != null && m_drawHeart < headerMenu.GetHeart()){
 				DrawHearts(headerMenu.GetHeart());
 				m_drawHeart = headerMenu.GetHeart();
 			}
