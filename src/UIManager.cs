@@ -289,9 +289,11 @@ public sealed class UIManager : MonoBehaviour
     /// <param name="order"></param>
     public static void RemovePopupReference(string PopupName, int order)
     {
-        // Removes by the stored index, not by matching the popup; a stale Order removes the wrong
-        // entry or none at all.
-        if (m_Instance.m_PopupOrderList.Count > order)
+        // Removes the registered popup itself; the stored index is used only when the name is no
+        // longer registered.
+        if (m_Instance.m_Popups.ContainsKey(PopupName))
+            m_Instance.m_PopupOrderList.Remove(m_Instance.m_Popups[PopupName]);
+        else if (m_Instance.m_PopupOrderList.Count > order)
             m_Instance.m_PopupOrderList.RemoveAt(order);
 
         m_Instance.RemoveReference(PopupName, m_Instance.m_Popups);
@@ -527,12 +529,11 @@ public sealed class UIManager : MonoBehaviour
             {
                 Debug.Log("schedule : " + DateTime.ParseExact(e.info_start, "yyyy-MM-dd HH:mm:ss", null) + " -> " + DateTime.ParseExact(e.from_date, "yyyy-MM-dd HH:mm:ss", null) + " -> " + DateTime.ParseExact(e.to_date, "yyyy-MM-dd HH:mm:ss", null) + " -> " + DateTime.ParseExact(e.info_end, "yyyy-MM-dd HH:mm:ss", null));
 
-                // eventid is set before the break check, so after a cond 2 match it holds the next
-                // event's id if there is one. With a single matching event it keeps that event's
-                // id.
-                eventid = e.id;
                 // if already setting
                 if (cond == 2) { Debug.Log("*** already seted cond 2, break."); break; }
+                // eventid is set after the break check, so after a cond 2 match it keeps that
+                // event's id.
+                eventid = e.id;
                 // Live runs from from_date to info_end; the announcement window runs from
                 // info_start to from_date. A later event that matches neither leaves cond as it
                 // was.
