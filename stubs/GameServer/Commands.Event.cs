@@ -1,4 +1,4 @@
-// Game server stand-in, job 9 (Events): one running bingo event whose dates come from the clock
+// Game server stand-in, events: one running bingo event whose dates come from the clock
 // (EventStart), its points and the rewards on the way, its bingo sheets, its ranking by event
 // points, its strong enemy (advent) and the battles the home screen offers. Points come in through
 // AddEventPoint (what an event puzzle's finish adds). Each reply entry has the shape its response

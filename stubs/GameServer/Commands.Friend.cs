@@ -1,4 +1,4 @@
-// Game server stand-in, jobs 10 and 11 (rankings, friends and hearts): following and releasing
+// Game server stand-in, rankings, friends and hearts: following and releasing
 // another user, the lists of those one follows and those following one, the search by id or name,
 // hearts sent to followed users (a heart arrives in the other user's present box), and the friend
 // and high-score rankings. A heart goes to each followed user once a day; a heart to a user one does

@@ -1,4 +1,4 @@
-// Game server stand-in, job 6 (Gacha): the list of gachas on offer, a draw and the draw history.
+// Game server stand-in, gacha: the list of gachas on offer, a draw and the draw history.
 // The lineup is the stand-in's own (below): a coin gacha (group 10) and a diamond gacha (group 20),
 // each with a single and a ten draw. A draw spends its price (coins, or diamonds with the free ones
 // spent first) and is refused when the user has too little; each drawn character is picked from the

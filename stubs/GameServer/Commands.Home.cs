@@ -1,4 +1,4 @@
-// Game server stand-in, jobs 2 and 15 (Home and Settings): what the home screen's start chain asks
+// Game server stand-in, home and settings: what the home screen's start chain asks
 // for (news, login bonus, missions, presents, battles, events, messages, training) and the rename.
 // Each reply entry has the shape its response class in src/ reads (UserNewsResponseParam,
 // LoginBonusResponseParam, PresentListResponseParam, UserMessageResponseParam, ...).

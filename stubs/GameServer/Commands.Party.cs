@@ -1,4 +1,4 @@
-// Game server stand-in, jobs 3 and 4 (Party and characters): the party save, the costume change of
+// Game server stand-in, party and characters: the party save, the costume change of
 // a character at its max level, the items held and the use of experience items. Characters are
 // named by their master id, as the client sends them. Each reply entry has the shape its response
 // class in src/ reads (ItemListResponseParam, UseExpItemResponseParam); the party save and the

@@ -1,4 +1,4 @@
-// Game server stand-in, jobs 7 and 8 (present box and missions): receiving one present or all of
+// Game server stand-in, present box and missions: receiving one present or all of
 // them, the received history, and the missions with their rewards (present_list is in
 // Commands.Home.cs). A received present adds what it holds to the user (coins, hearts to the stored
 // hearts, free diamonds, items, or a character: a new one joins, a duplicate gains one skill

@@ -1,4 +1,4 @@
-// Game server stand-in, job 5 (Puzzle battle): start (a heart is spent; the party, the enemies and
+// Game server stand-in, puzzle battle: start (a heart is spent; the party, the enemies and
 // the continue price), continue (diamonds buy more time) and finish (the score, the coins and the
 // experience the run earned are kept). Each reply entry has the shape its response class in src/
 // reads (PuzzleStartResponseParam, PuzzleContinueResponseParam, PuzzleFinishResponseParam).

@@ -1,4 +1,4 @@
-// Game server stand-in, job 13 (Shop): the diamond list (the store's products), the coin and heart
+// Game server stand-in, shop: the diamond list (the store's products), the coin and heart
 // exchanges paid with diamonds (the free ones spent first; refused when the user has too few), the
 // purchase of diamonds through the store and the purchase history. A purchase (payment_google) is
 // credited only for a receipt that carries the store's signature (HMAC-SHA256 under the store key of

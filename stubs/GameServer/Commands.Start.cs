@@ -1,4 +1,4 @@
-// Game server stand-in, job 1 (Start): version check, title news, the tutorial gacha, account
+// Game server stand-in, start: version check, title news, the tutorial gacha, account
 // creation and login, the tutorial step, and the character list and party read after login.
 // Each reply entry has the shape its response class in src/ reads.
 using System;

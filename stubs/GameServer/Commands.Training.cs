@@ -1,4 +1,4 @@
-// Game server stand-in, job 12 (Training): masters and rookies between two users. A user of level
+// Game server stand-in, training: masters and rookies between two users. A user of level
 // TRAINING_ROOKIE_LIMIT or more offers to be a friend's master (a rookie offer); a user below it asks
 // a friend to be their master (a master offer). The friend accepts or refuses it, the sender may
 // withdraw it, and either side may end a relation later. A master needs TRAINING_ROOKIE_LIMIT; a user

@@ -1,4 +1,4 @@
-// Game server stand-in, job 14 (Account transfer): the transfer code (transfer_info), the transfer
+// Game server stand-in, account transfer: the transfer code (transfer_info), the transfer
 // account that its user makes and changes (a mail address and a password of 6 to 12 characters; a
 // mail address belongs to one user), and the move of an account to another device: transfer_do (by
 // the transfer code) and transfer_do_ver2 (by the mail address and password) bind the account to the

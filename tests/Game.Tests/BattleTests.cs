@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Job 5 around the board: the start, the finish and the result of a battle, continue and pause.
+/// The puzzle battle around the board: the start, the finish and the result of a battle, continue and pause.
 /// Each test has its own server stand-in and a new account past the tutorial.
 /// </summary>
 public class BattleTests : PlayerWorld

@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Job 9 (events) against the game server stand-in, whose one bingo event gathers points through
+/// Events against the game server stand-in, whose one bingo event gathers points through
 /// Server.AddEventPoint. The event screen runs its start (event info, points and next reward, my
 /// rank and bingo info) and stops where it sets up its sheet change buttons (a serialized array that
 /// the scene fills); the bingo reward popup sends its request and stops at its tabs. The ranking

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 (rankings) and 11 (friends and hearts) against the game server stand-in, with other
+/// Rankings, friends and hearts against the game server stand-in, with other
 /// players made on the server beside the one the title makes: the friend scene's search, its result
 /// list and the confirmation its rows open, the heart and release handlers, and the rankings.
 /// </summary>

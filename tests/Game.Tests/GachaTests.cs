@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 6 (gacha) against the game server stand-in. The gacha list builds itself, but its banner
+/// Gacha against the game server stand-in. The gacha list builds itself, but its banner
 /// tap reads UIManager's popup root by a path (UIManager(Clone)/Root/Popup) that the prefab
 /// stand-in does not hold, and the effect stops at its manager's serialized arrays; so the tests
 /// make the calls of their handlers in order: the list request, the draw popup and

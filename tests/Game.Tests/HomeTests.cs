@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 (home) and 15 (settings) against the game server stand-in: the home scene's own start
+/// Home and settings against the game server stand-in: the home scene's own start
 /// chain (news, main data, banners, then its popups), the header, and the settings popups.
 /// </summary>
 public class HomeTests : PlayerWorld

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 3 (party) and 4 (characters) against the game server stand-in. The party screen's lists stop
+/// Party and characters against the game server stand-in. The party screen's lists stop
 /// where their rows need the row template's own class, so the tests make the calls of their
 /// handlers in order: SortModule, PartyEditModule and PartyBox's save for the party;
 /// the item list, the use request and the character refetch for the power-up.

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 (present box) and 8 (missions) against the game server stand-in. The lists stop where
+/// Present box and missions against the game server stand-in. The lists stop where
 /// their rows need the scene's row template, so the tests make the calls of the rows' handlers:
 /// the scene's receive methods, the list's buttons and the popups they open.
 /// </summary>

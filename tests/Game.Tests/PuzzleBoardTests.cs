@@ -7,7 +7,7 @@ using Lean.Touch;
 using UnityEngine;
 using Xunit;
 
-// Job 5, the board: the puzzle scene's processes on one object as the scene holds them, the steps of
+// The puzzle board: the puzzle scene's processes on one object as the scene holds them, the steps of
 // PuzzleManager.OnStart driven in its order, the board from the game's own spawner.
 public class PuzzleBoardTests : IDisposable
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 13 (shop) against the game server and billing stand-ins (the store answers unpaid unless the
+/// Shop against the game server and billing stand-ins (the store answers unpaid unless the
 /// test pays). The diamond shop runs its own chain: its list, billingStart and getProductList, its
 /// rows' buy handler (ExecBuy's purchase, receipt, user info, consume and result), and its recovery
 /// of purchases that a stopped game left unconsumed.

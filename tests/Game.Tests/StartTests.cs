@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1 (Start) against the game server stand-in: a new device from the title's play handler
+/// Start against the game server stand-in: a new device from the title's play handler
 /// through the tutorial to the home scene; then the rules it rests on: the reply states, the retry
 /// after an error and the user kept across a restart.
 /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 using Offer = SocialOptionDialogHandler.OfferType;
 
 /// <summary>
-/// Job 12 (training) against the game server stand-in, with accounts made by the title's calls, each
+/// Training against the game server stand-in, with accounts made by the title's calls, each
 /// on its own device id. The offer popup's lists stop at their contents (a serialized array that its
 /// prefab fills), so the tests make the rows' button calls on the popup's list handler.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 14 (account transfer): a player makes a transfer account (mail address and password) through
+/// Account transfer: a player makes a transfer account (mail address and password) through
 /// PopupTransferCode; on another device (its own data folder: no user, another App-Id) the title's
 /// PopupTransfer leads to PopupTransferCodeInput, whose calls move the account there.
 /// </summary>
