@@ -38,8 +38,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public void RequestEventInfo()
 	{
-		// Set before sending so IsBusy reads true for the whole round trip. Only the completion
-		// handler clears it again.
+		// Set before sending so IsBusy reads true for the whole round trip. The handler clears it
+		// again on any event.
 		m_IsBusy = true;
 
 		// SetEventInfo receives every request event, not only completion, and filters for COMPLETE
@@ -71,10 +71,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr		= (string)packet.response;
 			var result				= APIParamBuilder.MakeResponseParam<EventInfoResponseParam>(API.EVENT_INFO);
 			result.Unpack(resultStr);
-			// The flag is cleared only inside the COMPLETE branch, so other events leave IsBusy as
-			// it was.
-			m_IsBusy = false;
 		}
+		// Cleared on every event, so a failed request ends the busy state too.
+		m_IsBusy = false;
 	}
 
 
@@ -193,8 +192,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr	= (string)packet.response;
 			var result			= APIParamBuilder.MakeResponseParam<TransferInfoResponseParam>(API.TRANSFER_INFO);
 			result.Unpack( resultStr );
-			m_IsBusy = false;
 		}
+		m_IsBusy = false;
 	}
 
 
@@ -231,8 +230,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr	= (string)packet.response;
 			var result			= APIParamBuilder.MakeResponseParam<TransferDoResponseParam>(API.TRANSFER_DO);
 			result.Unpack(resultStr);
-			m_IsBusy = false;
 		}
+		m_IsBusy = false;
 	}
 
 
@@ -305,8 +304,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr	= (string)packet.response;
 			var result			= APIParamBuilder.MakeResponseParam<TransferAccountCreateResponseParam>(API.TRANSFER_ACCOUNT_CREATE);
 			result.Unpack(resultStr);
-			m_IsBusy = false;
 		}
+		m_IsBusy = false;
 	}
 
 
@@ -345,8 +344,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr	= (string)packet.response;
 			var result			= APIParamBuilder.MakeResponseParam<TransferAccountEditResponseParam>(API.TRANSFER_ACCOUNT_EDIT);
 			result.Unpack(resultStr);
-			m_IsBusy = false;
 		}
+		m_IsBusy = false;
 	}
 
 
@@ -386,8 +385,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 			string resultStr  = (string)packet.response;
 			var result		  = APIParamBuilder.MakeResponseParam<TransferPasswordEditResponseParam>(API.TRANSFER_PASSWORD_EDIT);
 			result.Unpack(resultStr);
-			m_IsBusy = false;
 		}
+		m_IsBusy = false;
 	}
 
 

@@ -204,6 +204,12 @@ public class CutinProcess : MonoBehaviour
 				}
 				return 0;
 			}
+			// A cutin still showing ends here, so its pending stop cannot end this one.
+			if (m_PlayedCutin != null)
+			{
+				CancelInvoke("StopCutin");
+				StopCutin();
+			}
 			m_PlayedCutin = m_SkillCutins[index].gameObject;
 			elapsedTime = m_SkillCutins[index].duration;
 		}
@@ -219,12 +225,17 @@ public class CutinProcess : MonoBehaviour
 				}
 				return 0;
 			}
+	        // A cutin still showing ends here, so its pending stop cannot end this one.
+	        if (m_PlayedCutin != null)
+	        {
+	            CancelInvoke("StopCutin");
+	            StopCutin();
+	        }
 	        m_PlayedCutin = m_Cutins[cutin];
 	        elapsedTime = m_CutinElapsedTime[cutin];
 		}
 		
-        // Only one cutin is tracked. A second Play before the first stop replaces the object and
-        // callback, and the earliest pending StopCutin then acts on the newer one.
+        // Only one cutin is tracked; an earlier one was stopped above, with its callback.
         m_LastCutin = cutin;
         m_Callback = cb;
         m_PlayedCutin.SetActive(true);

@@ -617,10 +617,8 @@ public class ResultHandler : SceneBase {
 		dict["score"] = m_Score.Value;
 		
 		UIManager.ShowPopup("PopupSendScoreForElreLin", dict, delegate(object data) {
-			// Only a confirm answer moves the sequence to COMPLETE.
-			if(((IDictionary)data).Contains("confirm") && (bool)((IDictionary)data)["confirm"]) {
-				m_ResultState = RESULT_STATE.COMPLETE;
-			}
+			// However the popup closes (No, OK or the back key), the sequence moves to COMPLETE.
+			m_ResultState = RESULT_STATE.COMPLETE;
 		});
 	}
 	

@@ -226,7 +226,7 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
     }
 
     /// <summary>
-    /// m_IsBusy is cleared only on COMPLETE. On any other event the flag stays set.
+    /// m_IsBusy is cleared on any event, so a failed request ends the busy state too.
     /// </summary>
     void OnUserCharacterSetFetch(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
     {
@@ -238,8 +238,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
                 .MakeResponseParam<CharacterSetResponseParam>(
                     API.CHARACTER_SET);
             param.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     /// <summary>
@@ -274,10 +274,10 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
                     API.USER_INIT);
             param.Unpack(response);
             // Once the init response is unpacked, LoginUser runs again. If the account now counts
-            // as created, this goes on to fetch user info. The coroutine started for the init
-            // packet also finishes on its own.
-            LoginUser();
+            // as created, this goes on to fetch user info, which keeps the flag set until it is
+            // back. The coroutine started for the init packet also finishes on its own.
             m_IsBusy = false;
+            LoginUser();
         }
     }
 
@@ -319,9 +319,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
                 .MakeResponseParam<CharacterSetResponseParam>(
                     API.CHARACTER_SET);
             param2.Unpack(response);
-
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     /// <summary>
@@ -539,10 +538,7 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
 
     public void SetResultExchangeByDiamond(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
     {
-        if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE)
-        {
-            m_IsBusy = false;
-        }
+        m_IsBusy = false;
     }
 
     public int RequestListExchangeHeart()
@@ -734,7 +730,7 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
     }
 
     /// <summary>
-    /// Clears the busy flag after any event. SetPresentReceivedDataList clears it only on COMPLETE.
+    /// Clears the busy flag after any event, as SetPresentReceivedDataList does.
     /// </summary>
     void SetPresentDataList(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
     {
@@ -756,9 +752,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             PresentReceivedListResponseParam param;
             param = (PresentReceivedListResponseParam)APIParamBuilder.MakeResponseParam<PresentReceivedListResponseParam>(API.PRESENT_RECEIVED_LIST);
             param.Unpack(response);
-
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     void SetReceiveOnePresent(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -769,9 +764,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             PresentReceiveResponseParam param;
             param = (PresentReceiveResponseParam)APIParamBuilder.MakeResponseParam<PresentReceiveResponseParam>(API.PRESENT_RECEIVE);
             param.Unpack(response);
-
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     void SetReceiveAllPresent(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -783,9 +777,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             param = (PresentReceiveAllResponseParam)APIParamBuilder.MakeResponseParam<PresentReceiveAllResponseParam>(API.PRESENT_RECEIVE_ALL);
 
             param.Unpack(response);
-
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     void SetMissionList(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)

@@ -17,8 +17,8 @@ namespace ApiData
 		}
 
 		/// <summary>friend.crypted_friend_id</summary>
-		public int crypted_friend_id {
-			// Declared int, while the encrypted id elsewhere is a string.
+		public string crypted_friend_id {
+			// Text, like the encrypted user id elsewhere.
 			get;
 			set;
 		}

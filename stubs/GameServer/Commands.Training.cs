@@ -187,13 +187,13 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>ApiData.TrainingRelationList of a friend (crypted_friend_id, an int there, is left out).</summary>
+		/// <summary>ApiData.TrainingRelationList of a friend.</summary>
 		static Dictionary<string, object> TrainingJson(UserState x, bool isMaster, bool isRookie, bool isOffer)
 		{
 			UserCharacterState front = x.Characters.Find(ch => ch.MasterId == x.FrontCharaId);
 			return new Dictionary<string, object>
 			{
-				["friend_id"] = x.UserId, ["name"] = x.Name, ["level"] = x.Level, ["high_score"] = x.HighScore, ["front_chara_id"] = x.FrontCharaId,
+				["friend_id"] = x.UserId, ["crypted_friend_id"] = x.CryptedUserId, ["name"] = x.Name, ["level"] = x.Level, ["high_score"] = x.HighScore, ["front_chara_id"] = x.FrontCharaId,
 				["front_chara_level"] = front == null ? 0 : front.Level, ["evolution"] = front == null ? 0 : front.Evolution, ["is_removable"] = true,
 				["is_master"] = isMaster, ["is_rookie"] = isRookie, ["is_master_offer"] = isOffer && isMaster, ["is_rookie_offer"] = isOffer && isRookie,
 			};

@@ -127,6 +127,23 @@ public class PresentTests : PlayerWorld
 	}
 
 	[Fact]
+	public void AReceiveTheServerFailsIsReportedAsFailedOnceTheRetryIsDeclined()
+	{
+		Give(m_User.Presents, 1, ItemIcon.KIND_COIN, 0, 100);
+		PresentBoxListScene scene = OpenBox();
+		var item = new PresentBoxListItemData { PresentData = Api<List<ApiData.PresentData>>(ApiDataEnum.PRESENT_LIST)[0] };
+		m_Server.FailNext = 1;
+		bool? ok = null;
+		scene.GetOneNotGetPresent(item, (success, result) => ok = success);
+		Run(() => Find<PopupCommon>() != null);
+		Find<PopupCommon>().OnNO();
+		Run(() => ok != null);
+		Assert.False(ok);
+		Assert.False(m_Data.IsBusy);
+		Assert.False(item.IsGot);
+	}
+
+	[Fact]
 	public void MissionsAreListedAndAClearedMissionsRewardIsReportedOnce()
 	{
 		SceneDirector.instance.NextScene(Scenes.MISSIONLIST);

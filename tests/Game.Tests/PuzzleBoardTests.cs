@@ -227,6 +227,31 @@ public class PuzzleBoardTests : IDisposable
 		Assert.Equal(600, P.CoinProcessor.Coin);
 	}
 
+	[Fact]
+	public void ACutinPlayedOverAnotherEndsItWithItsCallbackAndKeepsItsOwnLength()
+	{
+		var go = new GameObject("Cutins");
+		go.SetActive(false);
+		GameObject shuffle = Child(go, "Shuffle"), timeUp = Child(go, "TimeUp");
+		var cutins = go.AddComponent<CutinProcess>();
+		cutins.CutinObjects = new[] { new CutinProcess.CutinObject { cutin = CutinProcess.CUTIN.SHUFFLE, gameObject = shuffle, duration = 1 },
+			new CutinProcess.CutinObject { cutin = CutinProcess.CUTIN.TIMEUP, gameObject = timeUp, duration = 1 } };
+		Fill(cutins);
+		go.SetActive(true);
+		bool first = false, second = false;
+		cutins.Play(CutinProcess.CUTIN.SHUFFLE, () => first = true);
+		Engine.RunFrames(30);
+		cutins.Play(CutinProcess.CUTIN.TIMEUP, () => second = true);
+		Assert.True(first);
+		Assert.False(shuffle.activeSelf);
+		Engine.RunFrames(45);	// past the first one's second
+		Assert.True(timeUp.activeSelf);
+		Assert.False(second);
+		Engine.RunFrames(30);
+		Assert.True(second);
+		Assert.False(timeUp.activeSelf);
+	}
+
 	// ---- helpers ----
 	static Piece At(int x, int y) { return PieceUtils.GetObjectFromList(x, y).GetComponent<Piece>(); }
 	static void Paint(PIECE_TYPE type, params (int x, int y)[] cells) { foreach (var c in cells) At(c.x, c.y).SetPieceType(type); }

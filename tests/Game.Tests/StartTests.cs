@@ -49,8 +49,10 @@ public class StartTests : PlayerWorld
 		// The handlers of the next screens, in order: GachaEffect's tutorial login and tap,
 		// GachaResult's "proceed", the puzzle's end and the result's return; Main's own start
 		// chain runs the tutorial, whose help pages the player pages through.
+		// GachaEffect's tutorial login waits on IsBusy alone: it is over once user_info is back.
 		UserDataManager.instance.LoginUser();
-		Run(() => UserDataManager.instance.Proxy.UserInfoData != null && !UserDataManager.instance.IsBusy);
+		Run(() => !UserDataManager.instance.IsBusy);
+		Assert.NotNull(UserDataManager.instance.Proxy.UserInfoData);
 		GameServer.UserState user = Assert.Single(m_Server.Users);
 		Find<GachaEffect>().OnBtnClickNextScene();
 		Run(() => In(Scenes.GACHA_RESULT));

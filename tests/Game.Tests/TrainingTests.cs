@@ -100,6 +100,7 @@ public class TrainingTests : PlayerWorld
 		popup.SwitchList((int)TRAINING_OFFER_LIST.SENDED_LIST);
 		Settle();
 		Assert.True(Listed(m_Data.Proxy.TrainingRequestList, rookie).is_rookie);
+		Assert.Equal(rookie.CryptedUserId, Listed(m_Data.Proxy.TrainingRequestList, rookie).crypted_friend_id);
 		Close(popup);
 
 		// Home's training popup fetch tells the rookie an offer waits; the master offers to be theirs.

@@ -63,6 +63,8 @@ public class TransferTests : PlayerWorld
 		string device = m_User.Uuid;
 		TransferOnNewDevice(MAIL, "secret13");
 		Assert.Equal("通信エラー:" + GameServer.Server.TRANSFER_MISMATCH, CommonTitle());
+		Find<PopupCommon>().OnNO();
+		Run(() => !ApiDataManager.instance.IsBusy);
 		Assert.Equal(device, m_User.Uuid);
 		Assert.False(CryptographicProtection.IsUserCreated());
 	}
